@@ -1,0 +1,128 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Playables;
+
+
+namespace Traces
+{
+    /// <summary>
+    /// Plays timeline cutscenes, disables character movement during them and restores control at
+    /// the end or on skip.
+    /// </summary>
+    public class CutSceneManager : EventListener<CutsceneEventArgs>
+    {
+        [SerializeField] private bool playFirstCutScene = true;
+        [SerializeField] private CharacterMovement characterMovement;
+        [SerializeField] private Transform playerTransform;
+        [SerializeField] private Rigidbody playerRigidbody;
+        [SerializeField] private GameEvent shieldEvent;
+        [SerializeField] private GameEvent tutorialEvent;
+        [SerializeField] private GameEvent cutsceneEvent;
+        [SerializeField] List<PlayableDirector> cutScenes = new List<PlayableDirector>();
+        [SerializeField] GameObject cams;
+        private PlayableDirector currentTLA;
+        private bool first = true;
+        private bool oneOrTwo = false;
+        private Coroutine player;
+        int currentCutscene;
+ 
+
+        // Start is called before the first frame update
+        void Start()
+        {
+            // The list must hold at least one director; SetBinding needs two.
+            currentTLA = cutScenes[0];
+            if (playFirstCutScene) {
+                onRaised(new CutsceneEventArgs(0, playerTransform));
+            }
+        }
+
+        private void Update()
+        {
+        }
+
+        public void SetBinding()
+        {
+            // Alternates between the first two cutscenes on each call.
+            if (oneOrTwo) {
+                currentTLA = cutScenes[0];
+                oneOrTwo = !oneOrTwo;
+            }
+            else {
+                currentTLA = cutScenes[1];
+                oneOrTwo = !oneOrTwo;
+            }
+
+        }
+
+        public void Play()
+        {
+            // Play does not store its coroutine, so Skip cannot stop a cutscene started here.
+            StartCoroutine(play(currentTLA));
+        }
+
+        public void Skip()
+        {
+            // Skip repeats the end-of-cutscene steps from play, because stopping the coroutine
+            // prevents them from running.
+            cutScenes[currentCutscene].Stop();
+            StopCoroutine(player);
+            
+            characterMovement.enabled = true;
+            cams.SetActive(false);
+            cutsceneEvent.Raise();
+
+            if (first) {
+                first = false;
+                tutorialEvent.Raise(new TutorialEventArgs(TutorialUIManager.TutorialState.Walk));
+            }
+
+            // The shield reward is keyed to the director's object name, so renaming it in the
+            // scene breaks this.
+            if (cutScenes[currentCutscene].name.ToString().Equals("Cutscene_Shield")) {
+                shieldEvent.Raise();
+                tutorialEvent.Raise(new TutorialEventArgs(TutorialUIManager.TutorialState.ActivateSliding));
+            }
+        }
+
+        protected override void onRaised(CutsceneEventArgs args)
+        {
+            if (args.placement != null) {
+                // The player is stopped before teleporting so no leftover momentum carries into
+                // the cutscene position.
+                playerRigidbody.angularVelocity = new Vector3(0, 0, 0);
+                playerRigidbody.velocity = new Vector3(0, 0, 0);
+                playerRigidbody.position = args.placement.position;
+            }
+            characterMovement.enabled = false;
+            currentCutscene = args.index;
+            player = StartCoroutine(play(cutScenes[args.index]));
+        }
+
+        IEnumerator play(PlayableDirector cutscene)
+        {
+            cams.SetActive(true);
+            cutscene.Play();
+
+            // Waits one frame at a time until the director leaves the Playing state.
+            while(cutscene.state == PlayState.Playing) {
+                yield return null;
+            }
+
+            characterMovement.enabled = true;
+            cams.SetActive(false);
+            cutsceneEvent.Raise();
+            if (first) {
+                first = false;
+                tutorialEvent.Raise(new TutorialEventArgs(TutorialUIManager.TutorialState.Walk));
+            }
+
+            if (cutscene.name.ToString().Equals("Cutscene_Shield")) {
+                shieldEvent.Raise();
+                tutorialEvent.Raise(new TutorialEventArgs(TutorialUIManager.TutorialState.ActivateSliding));
+            }
+        }
+    }
+
+}

@@ -1,0 +1,45 @@
+using UnityEngine;
+
+namespace Traces
+{
+  /// <summary>
+  /// An input class that moves forward along the camera view while the mouse button is held
+  /// </summary>
+  public class HoldInput : InputProvider
+  {
+    private Transform mainCamera;
+    private Vector3 direction = Vector3.zero;
+    private bool hasNewKey = false;
+
+    protected override bool inputChanged
+    {
+      get { return hasNewKey; }
+    }
+
+    protected void Start()
+    {
+      mainCamera = Camera.main.transform;
+    }
+
+    protected void Update()
+    {
+      hasNewKey = Input.GetMouseButton(0);
+      // Only presses on the left half of the screen drive movement. hasNewKey is still refreshed
+      // every frame.
+      if(Input.mousePosition.x < Screen.width * 0.5f)
+      {
+        base.Update();
+      }
+    }
+
+    protected override InputEventArgs evaluateAxes()
+    {
+      // The camera forward is flattened onto the ground. It is not renormalized, so a tilted
+      // camera yields a shorter vector.
+      direction = mainCamera.TransformDirection(new Vector3(0, 0, 1));
+      direction.y = 0;
+      hasNewKey = false;
+      return new InputEventArgs(direction , 1);
+    }
+  }
+}

@@ -1,0 +1,49 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+namespace Traces.SaveSystem
+{
+
+	/// <summary>
+	/// Saves movement floats, direction, desired rotation and walking flag for the named movement
+	/// component.
+	/// </summary>
+	public class CharacterMovementSaver : SavedDataHandler
+    {
+		public CharacterMovement cm;
+
+		[SerializeField, HideInInspector] List<float> floats;
+		[SerializeField, HideInInspector] Vector3 moveDirection;
+		[SerializeField, HideInInspector] Quaternion desiredRotation;
+		[SerializeField, HideInInspector] bool isWalking;
+		[SerializeField, HideInInspector] string cmID;
+
+		protected override void OnAfterDeserialize()
+		{
+			// The component is found again by GameObject name, so that name must stay unique in
+			// the scene.
+			cm = GameObject.Find(cmID).GetComponent<CharacterMovement>();
+			cm.SetFloats(floats);
+			cm.SetMoveDirection(moveDirection);
+			cm.SetDesiredRotation(desiredRotation);
+			cm.SetIsWalking(isWalking);
+		}
+
+		protected override void OnBeforeSerialize()
+		{
+			cmID = cm.gameObject.name;
+			floats = cm.GetFloats();
+			moveDirection = cm.GetMoveDirection();
+			desiredRotation = cm.GetDesiredRotation();
+			isWalking = cm.GetIsWalking();
+		}
+
+		protected override IDictionary<string, object> getProperties()
+		{
+			return new Dictionary<string, object>
+			{
+				{ "CharacterMovement", this }
+			};
+		}
+	}
+}

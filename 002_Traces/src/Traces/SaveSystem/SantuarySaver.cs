@@ -1,0 +1,70 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Traces.SaveSystem
+{
+
+	/// <summary>
+	/// Saves sanctuary models' active flags and the tracker's picked-up ids, finding the holder by
+	/// name.
+	/// </summary>
+	public class SantuarySaver : SavedDataHandler
+	{
+		public SanctuaryHolder sanctuaryHolder;
+
+		private LevelProgressTracker sanctuaryTracker;
+		private List<GameObject> sanctuaryStates;
+
+		[SerializeField, HideInInspector] string sanctuaryHolderID;
+		[SerializeField, HideInInspector] List<bool> active;
+		[SerializeField, HideInInspector] List<int> IDfromTracker;// save points from levelprogresstracker
+
+		protected override void OnAfterDeserialize()
+		{
+			sanctuaryHolder = GameObject.Find(sanctuaryHolderID).GetComponent<SanctuaryHolder>();
+			sanctuaryTracker = sanctuaryHolder.sanctuaryTracker;
+			sanctuaryStates = sanctuaryHolder.sanctuaryStates;
+
+			Debug.Log("Actives: " + active.Count + "\nSanct: " + sanctuaryStates.Count);
+
+			// Flags apply by position, so the state list must match its length and order at save
+			// time.
+			for (int i = 0; i < sanctuaryStates.Count; i++)
+			{
+				sanctuaryStates[i].SetActive(active[i]);
+			}
+			// Saved ids are replayed into the tracker without clearing it first, unlike RuinSaver.
+			foreach (int state in IDfromTracker)
+			{
+				sanctuaryTracker.PickUp(state);
+			}
+		}
+
+		protected override void OnBeforeSerialize()
+		{
+			sanctuaryHolderID = sanctuaryHolder.gameObject.name;
+			sanctuaryTracker = sanctuaryHolder.sanctuaryTracker;
+			sanctuaryStates = sanctuaryHolder.sanctuaryStates;
+			active.Clear();
+			foreach (GameObject g in sanctuaryStates)
+			{
+				active.Add(g.activeSelf);
+			}
+			// A new list each save so only the current ids are written.
+			IDfromTracker = new List<int>();
+			foreach (int i in sanctuaryTracker.GetPickedUpList())
+			{
+				IDfromTracker.Add(i);//save which ones are picked up from tracker
+			}
+		}
+
+		protected override IDictionary<string, object> getProperties()
+		{
+			return new Dictionary<string, object>
+			{
+				{ "Sanctuary", this }
+			};
+		}
+	}
+}

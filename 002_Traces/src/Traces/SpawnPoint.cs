@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Traces
+{
+    /// <summary>
+    /// Empty component; it only marks a GameObject, whose transform gives the position.
+    /// </summary>
+    public class SpawnPoint : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using UnityEngine;
+
+namespace Traces
+{
+    public abstract class EventListener<T> : EventListener where T : EventArgs
+    {
+        /// <summary>
+        /// A raise without arguments cannot satisfy T, so only a warning is logged.
+        /// </summary>
+        protected override void onRaised()
+        {
+            logWrongArguments(string.Empty);
+        }
+
+        protected abstract void onRaised(T args);
+
+        /// <summary>
+        /// An empty type name drops the received part, leaving only the required type.
+        /// </summary>
+        private void logWrongArguments(string recievedType)
+        {
+            string requiresArgs = Strings.RequiresArgs;
+            string recievedArgs = recievedType != string.Empty ? Strings.RecievedArgs : string.Empty;
+            Debug.LogWarningFormat(Strings.WrongArgsFormat,
+                               requiresArgs, typeof(T).Name,
+                               recievedArgs, recievedType);
+        }
+    }
+}
