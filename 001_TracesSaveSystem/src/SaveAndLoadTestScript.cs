@@ -1,4 +1,4 @@
-using Traces.EventSystem;
+using Traces;
 using UnityEngine;
 
 namespace Traces.SaveSystem

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Traces.EventSystem;
+using Traces;
 using UnityEngine;
 
 namespace Traces.SaveSystem

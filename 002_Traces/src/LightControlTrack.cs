@@ -37,6 +37,41 @@ public class LightControlClip : PlayableAsset, ITimelineClipAsset
     
 }
 
+public class LightControlMixerBehaviour : PlayableBehaviour
+{
+    public override void ProcessFrame(Playable playable, FrameData info, object playerData)
+    {
+        Light trackBinding = playerData as Light;
+        // Nothing happens without a bound light.
+        if (!trackBinding)
+            return;
+
+        Color finalColor = Color.clear;
+        float finalIntensity = 0f;
+        float finalBounceIntensity = 0f;
+        float finalRange = 0f;
+
+        int inputCount = playable.GetInputCount ();
+
+        for (int i = 0; i < inputCount; i++)
+        {
+            float inputWeight = playable.GetInputWeight(i);
+            ScriptPlayable<LightControlBehaviour> inputPlayable = (ScriptPlayable<LightControlBehaviour>)playable.GetInput(i);
+            LightControlBehaviour input = inputPlayable.GetBehaviour ();
+
+            // Each clip adds its values scaled by its weight, so a crossfade blends the two.
+            finalColor += input.color * inputWeight;
+            finalIntensity += input.intensity * inputWeight;
+            finalBounceIntensity += input.bounceIntensity * inputWeight;
+            finalRange += input.range * inputWeight;
+        }
+
+        trackBinding.color = finalColor;
+        trackBinding.intensity = finalIntensity;
+        trackBinding.bounceIntensity = finalBounceIntensity;
+        trackBinding.range = finalRange;
+    }
+}
 
 [TrackColor(0.9454092f, 0.9779412f, 0.3883002f)]
 [TrackClipType(typeof(LightControlClip))]

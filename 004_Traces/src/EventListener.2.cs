@@ -16,6 +16,23 @@ namespace Traces
         protected abstract void onRaised(T args);
 
         /// <summary>
+        /// Args of type T reach onRaised(T); other args are warned with their type name, null
+        /// args with an empty one.
+        /// </summary>
+        protected override void onRaised(EventArgs eventArg)
+        {
+            T args = eventArg as T;
+            if (args != null)
+            {
+                onRaised(args);
+            }
+            else
+            {
+                logWrongArguments(eventArg != null ? eventArg.GetType().Name : string.Empty);
+            }
+        }
+
+        /// <summary>
         /// An empty type name drops the received part, leaving only the required type.
         /// </summary>
         private void logWrongArguments(string recievedType)

@@ -31,7 +31,7 @@ namespace Traces.UI
       
       if(saveEvent != null)
       {
-        saveEvent.Raise(new SaveSystemEventArgs(saveData));
+        saveEvent.Raise(new SaveSystemEventArgs(saveData, false));
       }
     }
 

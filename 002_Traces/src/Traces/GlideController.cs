@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Traces
+{
+    public class GlideController : MonoBehaviour
+    {
+    }
+}
