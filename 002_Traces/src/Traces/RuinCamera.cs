@@ -109,6 +109,7 @@ namespace Traces
 		public void PanCamera(Transform panLocation, Transform fairyLoc)
 		{
 			startPanCamera = true;
+			stayInPlace = false;
 			timer = 0f;
 			targetLocation = panLocation;
 
@@ -117,6 +118,7 @@ namespace Traces
 
 			startPosition = mainCamera.transform.position;
 			startRotation = mainCamera.transform.rotation;
+			originalOrthographicSize = mainCamera.orthographicSize;
 
 			// A zero cameraSpeed gives an infinite moveTime and the camera never moves.
 			moveTime = distance / speed;
