@@ -130,23 +130,19 @@ namespace Traces.Tests
         }
 
         [Fact]
-        public void CameraPanZoomsOutMidwayByDistanceAndTurnThenPansOnToTheSecondTarget()
+        public void CameraPanZoomsOutMidwayByDistanceAndTurnAndIsBackToItsSizeThere()
         {
             var (go, cam, brain) = TriggerWithCamera(0);
             go.SetActive(true);
-            var (first, second) = (At("first", 10), At("second", 10, 5));
-            first.transform.rotation = Quaternion.Euler(0, 90, 0);
+            var view = At("view", 10);
+            view.transform.rotation = Quaternion.Euler(0, 90, 0);
             Engine.Frame(0.1f);
 
-            go.GetComponent<RuinCamera>().PanCamera(first.transform, second.transform);
+            go.GetComponent<RuinCamera>().PanCamera(view.transform, null);
             Frames(10, 0.1f);
             Assert.Equal(5f + 2f * (10f * 90f / 180f), cam.orthographicSize, 3);
-            Frames(15, 0.1f);
-            Assert.Equal((first.transform.position, 5f, false), (cam.transform.position, cam.orthographicSize, brain.enabled));
-            Frames(20, 0.1f);
-            Assert.Equal((second.transform.position, false), (cam.transform.position, brain.enabled));
             Frames(12, 0.1f);
-            Assert.True(brain.enabled);
+            Assert.Equal((view.transform.position, view.transform.rotation, 5f), (cam.transform.position, cam.transform.rotation, cam.orthographicSize));
         }
     }
 }

@@ -41,6 +41,7 @@ namespace Traces
 		{
 			// Expects a count from 0 to 3 and sanctuaryStates to hold four stages; trails are
 			// raised for every stage reached.
+			rebuildRuinState = numberOfRuinsRebuilt;
 			if (numberOfRuinsRebuilt != 0)
 			{
 				sanctuaryStates[0].SetActive(false);
