@@ -40,9 +40,8 @@ public class BoostMeter : MonoBehaviour
         {
             cooldownTimer -= Time.deltaTime;
 
-            // Landing exactly on 0 skips this branch, leaving the lights unswitched though
-            // CooledDown is true.
-            if (cooldownTimer < 0)
+            // Reaching 0, exactly or past it, switches the lights, as CooledDown then says true.
+            if (cooldownTimer <= 0)
             {
                 cooldownTimer = 0;
                 centerLightOn.enabled = true;
