@@ -167,10 +167,9 @@ namespace Traces {
 
         public void EquipShield()
 		{
-            // Reparents the shield to the arm and snaps it there; shieldEquipPosition is not used,
-            // so the mesh sits at the arm's origin.
+            // Reparents the shield to the arm and snaps it to its place there.
             shieldMesh.parent = shieldArm;
-            shieldMesh.localPosition = Vector3.zero;
+            shieldMesh.localPosition = shieldEquipPosition;
             shieldMesh.localRotation = Quaternion.Euler(shieldEquipRotation);
         }
 
@@ -304,6 +303,9 @@ namespace Traces {
 
         public void PickUpShield()
         {
+            DeactivateStates();
+            ActivateTrigger(pickShieldHash);
+            triggerPickUpShield = true;
         }
 
 

@@ -132,9 +132,8 @@ namespace Traces {
         {
 
             if (receivedTiltRotation) {
-                // rotationTarget already includes rotationSpeedTilt from ReceiveRotationInput, so
-                // the speed is applied twice.
-                var deltaRotation = Quaternion.Euler(new Vector3(0, rotationTarget, 0) * Time.deltaTime * rotationSpeedTilt);
+                // rotationTarget already includes rotationSpeedTilt from ReceiveRotationInput.
+                var deltaRotation = Quaternion.Euler(new Vector3(0, rotationTarget, 0) * Time.deltaTime);
                 rigidbody.MoveRotation(rigidbody.rotation * deltaRotation);
             }
             else {
