@@ -58,8 +58,9 @@ namespace Traces
 
         public void Play()
         {
-            // Play does not store its coroutine, so Skip cannot stop a cutscene started here.
-            StartCoroutine(play(currentTLA));
+            // Kept with its index, so Skip stops this cutscene and its coroutine.
+            currentCutscene = cutScenes.IndexOf(currentTLA);
+            player = StartCoroutine(play(currentTLA));
         }
 
         public void Skip()
