@@ -44,10 +44,8 @@ namespace Traces
 				foreach (string objName in actives.Keys)
 				{
 					GameObject go = actives[objName];
-					// Both positions go through TransformPoint a second time, so the compared
-					// points are not plain world positions unless the transforms are at the origin
-					// with identity scale and rotation.
-					if (Vector3.Distance(go.transform.TransformPoint(go.transform.position), slf.TransformPoint(slf.position)) > distance)
+					// Compares the two world positions.
+					if (Vector3.Distance(go.transform.position, slf.position) > distance)
 						go.Recycle();
 				}
 				timer = 0;
