@@ -58,7 +58,7 @@ namespace Traces
             vel.y = 0;
 
             //Transform obejct y axis to current movment y axis
-            character.rotation = Quaternion.FromToRotation(character.forward, vel);
+            character.rotation = Quaternion.FromToRotation(character.forward, vel) * character.rotation;
             // Reset each step, so steering stops unless input arrives again.
             moveAmount = Vector3.zero;
         }

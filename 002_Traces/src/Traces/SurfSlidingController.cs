@@ -92,9 +92,8 @@ namespace Traces
                 {
                     currentVelocity = surfRigidbody.velocity;
 
-                    // The animator reads input, which is never assigned here; steering uses
-                    // accelerationInput.
-                    animState.SetSurfSteering(input);
+                    // The animator gets the same steering value the board turns by.
+                    animState.SetSurfSteering(accelerationInput);
 
                     Rotate();
                     GetGroundedState();
@@ -118,7 +117,7 @@ namespace Traces
                 {
                     currentVelocity = surfRigidbody.velocity;
 
-                    animState.SetSurfSteering(input);
+                    animState.SetSurfSteering(accelerationInput);
 
                     Rotate();
                     GetGroundedState();
