@@ -104,7 +104,8 @@ public class PreferencesController : MonoBehaviour
 		}
 
 		//il8n stuff
-		Traces.Il8n.ChangeLocale(PlayerPrefs.GetString(languagePref));
+		if (PlayerPrefs.HasKey(languagePref))
+			Traces.Il8n.ChangeLocale(PlayerPrefs.GetString(languagePref));
 	}
 
 	public void ChangeGameLocale(string newLocale)
