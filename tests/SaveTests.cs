@@ -1,7 +1,10 @@
+using System;
 using System.IO;
+using System.Linq;
 using Traces;
 using Traces.SaveSystem;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Traces.Tests
@@ -71,6 +74,153 @@ namespace Traces.Tests
             data.ApplyProperty("body", c);
             Assert.Equal(Vector3.right, c.velocity);
             Assert.Null(data.GetProperty("none"));
+        }
+
+        static GameObject Go(string name, bool active = true, GameObject parent = null)
+        {
+            var go = new GameObject(name);
+            go.SetActive(active);
+            if (parent) go.transform.parent = parent.transform;
+            return go;
+        }
+
+        /// <summary>A level with every saver of Traces/SaveSystem; play makes progress, state reads it all.</summary>
+        static (Action play, Func<string> state) Level(GameEvent save, LevelProgressTracker ruins, LevelProgressTracker sanctuary)
+        {
+            var (idle, state, input, move, trail, shard) = (Event(), Event(), Event(), Event(), Event(), Event());
+            var player = new GameObject("Player", typeof(Rigidbody), typeof(CapsuleCollider));
+            player.SetActive(false);
+            var mesh = Go("Mesh", true, player);
+            mesh.AddComponent<Animator>();
+            var shieldGo = Go("ShieldMesh", true, mesh);
+            shieldGo.AddComponent<Renderer>();
+            var shield = Make<Shield>(null, shieldGo, ("listened", idle), ("shield", shieldGo),
+                ("silverMaterial", new Material((Shader)null) { name = "silver" }), ("goldMaterial", new Material((Shader)null) { name = "gold" }));
+            var cig = Make<CharacterIsGrounded>(null, player, ("listened", state), ("inputEvent", input), ("rayPosition", player.transform));
+            var cm = Make<CharacterMovement>(null, player, ("listened", move), ("rayPos", player.transform), ("shieldMesh", shieldGo.transform),
+                ("shieldArm", mesh.transform), ("futurePosObject", Go("Future")));
+            var csm = Make<CharacterStateManager>(null, player, ("listened", input), ("characterState", state), ("playerObject", player));
+            var sss = Make<SurfSlideSwapper>(null, player);
+            var values = ScriptableObject.CreateInstance<MovementValues>();
+            var surf = Make<SurfController>(null, player, ("listened", idle), ("surfValues", values), ("shieldMesh", shieldGo.transform), ("meshPivot", mesh.transform));
+            var slide = Make<SlideController>(null, player, ("listened", idle), ("slideValues", values), ("shieldMesh", shieldGo.transform), ("meshPivot", mesh.transform));
+            surf.enabled = slide.enabled = false;
+            var anim = Make<AnimStateController>(null, mesh, ("listened", state), ("shieldMesh", shieldGo.transform), ("shieldArm", mesh.transform), ("springFollowPoint", mesh.transform));
+            player.SetActive(true);
+
+            var energyGo = new GameObject("Energy", typeof(RectTransform));
+            energyGo.SetActive(false);
+            var shieldUI = Go("ShieldUI");
+            var energy = Make<EnergyRequiredDisplay>(null, energyGo, ("listened", idle), ("lightShield", idle), ("shieldUI", shieldUI));
+            foreach (var ring in "acquiredEnergyRing1 acquiredEnergyRing2 acquiredEnergyRing3 acquiredEnergyRing4 recuiredEnergyRing1 recuiredEnergyRing2 recuiredEnergyRing3".Split())
+                Engine.Set(energy, ring, energyGo.AddComponent<Image>());
+            energyGo.SetActive(true);
+
+            var boosts = Go("Boosts", false);
+            var meters = new[] { Go("M1", false), Go("M2", false), Go("M3", false) };
+            var display = Make<BoostDisplay>(null, boosts, ("boostMeter1", meters[0]), ("boostMeter2", meters[1]), ("boostMeter3", meters[2]),
+                ("boostBackground1", boosts.AddComponent<Image>()), ("boostBackground2", boosts.AddComponent<Image>()), ("boostBackground3", boosts.AddComponent<Image>()));
+            var pool = Make<ObjectPool>(null, boosts, ("prefab", Go("Boost", false)));
+            var boostHolder = Make<BoostDisplayHolder>(null, boosts, ("objectPool", pool), ("boostDisplay", display));
+            boosts.SetActive(true);
+
+            var stages = new[] { Go("S0"), Go("S1", false), Go("S2", false), Go("S3", false) };
+            var (level, sanct) = (Go("Level", false), Go("Sanctuary", false));
+            var ui = Make<UISaver>("UI", null, ("listened", save));
+            var lm = Make<LevelManager>(null, level, ("listened", shard), ("evilShards", idle), ("sanctuary", sanct), ("saveScript", ui));
+            Make<LevelTrackerSaver>(null, level, ("listened", save));
+            Make<SanctuaryBehavior>(null, sanct, ("LevelManagerTracker", level), ("trailEvent", trail), ("sanctuaryStates", stages), ("saveScript", ui));
+            var sanctHolder = Make<SanctuaryHolder>(null, sanct, ("sanctuaryStates", stages), ("sanctuaryTracker", sanctuary));
+            level.SetActive(true);
+            sanct.SetActive(true);
+            var trails = new[] { Go("Trail1", false), Go("Trail2", false) };
+            Make<TrailBehavior>("Trails", null, ("listened", trail), ("firstTrail", trails[0]), ("secondTrail", trails[1]));
+            var pickups = new[] { Go("P0"), Go("P1"), Go("P2") };
+            var pickupHolder = Make<PickupHolder>("Pickups", null, ("pickups", pickups));
+            var ruinStates = new[] { Go("R0"), Go("R1", false) };
+
+            var savers = Go("Savers", false);
+            void saver<T>(params (string, object)[] fields) where T : Component => Make<T>(null, savers, fields.Append(("listened", save)).ToArray());
+            saver<BoostDisplaySaver>(("displayHolder", boostHolder));
+            saver<CharacterIsGoundedSaver>(("cig", cig));
+            saver<CharacterMovementSaver>(("cm", cm));
+            saver<CharacterStateSaver>(("csm", csm));
+            saver<EnergySaver>(("energyObject", energyGo));
+            saver<PickupSaver>(("pickupHolder", pickupHolder));
+            saver<RuinSaver>(("ruinID", 1), ("ruinTracker", ruins), ("ruinStates", ruinStates));
+            saver<SantuarySaver>(("sanctuaryHolder", sanctHolder));
+            saver<ShieldStatusSaver>(("shieldPlace", anim));
+            saver<SurfingUnlockedSaver>(("sss", sss));
+            saver<TrailSaver>(("trails", trails));
+            savers.SetActive(true);
+
+            void play()
+            {
+                for (int i = 0; i < 2; i++) { display.UnlockBoost(); pool.Expand(); shield.UpgradeShield(); }
+                cig.isGrounded = false;
+                move.Raise(new InputEventArgs(new Vector3(1, 0, 1), 1));
+                csm.ToggleSurfing(true);
+                sss.ToggleUnlockSurfing(true);
+                input.Raise(new CharacterInputArgs(CharacterStateManager.Input.ShieldDown));
+                sss.Surf();
+                energy.AddEnergy(6);
+                lm.SetRuinRebuilt(2);
+                shard.Raise();
+                pickups[1].SetActive(false);
+                ruinStates[0].SetActive(false);
+                ruinStates[1].SetActive(true);
+                ruins.PickUp(4);
+                sanctuary.PickUp(7);
+                shieldGo.SetActive(false);
+                ui.setSubtitleTrue(UISaver.SubtitleSave.Sanctuary);
+                ui.setImageTrue(UISaver.ImageSave.Walk);
+            }
+            string flags(GameObject[] gos) => string.Concat(gos.Select(g => g.activeSelf ? 1 : 0));
+            return (play, () => string.Join(" ", display.GetBoostsUnlocked(), flags(meters), Enumerable.Range(0, 3).Count(_ => pool.Spawn() != null),
+                cig.isGrounded, string.Join(",", cig.GetPositions()), string.Join(",", cig.GetFloats()), cm.GetMoveDirection(), cm.GetDesiredRotation().eulerAngles,
+                cm.GetIsWalking(), csm.currentState, string.Join(",", csm.getBoolState()), energy.GetEnergy(), shieldUI.activeSelf, lm.GetRuinRebuilt(),
+                lm.GetCollectables(), flags(stages), flags(trails), flags(pickups), flags(ruinStates), string.Join(",", ruins.GetPickedUpList()),
+                string.Join(",", sanctuary.GetPickedUpList()), shieldGo.activeSelf, shield.getTexture(), shieldGo.GetComponent<Renderer>().sharedMaterial?.name,
+                sss.GetIsSurfingUnlocked(), sss.GetIsSurfing(), surf.enabled, ui.getSubtitle(UISaver.SubtitleSave.Sanctuary), ui.getImage(UISaver.ImageSave.Walk)));
+        }
+
+        static LevelProgressTracker Tracker() => ScriptableObject.CreateInstance<LevelProgressTracker>();
+
+        [Fact]
+        public void EverySaverRestoresTheLevelInANewRun()
+        {
+            var save = Event();
+            var (play, state) = Level(save, Tracker(), Tracker());
+            GameObject.Find("Player").transform.position = new Vector3(0, 5, 0);
+            Frames(1);
+            play();
+            var saved = state();
+            Make<SaveAndLoadTestScript>("Menu", null, ("saveEvent", save)).Save();
+
+            Engine.Reset();
+            save = Event();
+            (_, state) = Level(save, Tracker(), Tracker());
+            Frames(1);
+            var fresh = state();
+            Make<SaveAndLoadTestScript>("Menu", null, ("saveEvent", save)).Load();
+
+            Assert.Equal(saved, state());
+            Assert.NotEqual(fresh, saved);
+        }
+
+        [Fact]
+        public void LoadingTwiceLeavesEachTrackerWithTheSavedIds()
+        {
+            var (save, ruins, sanctuary) = (Event(), Tracker(), Tracker());
+            var (play, _) = Level(save, ruins, sanctuary);
+            Frames(1);
+            play();
+            var menu = Make<SaveAndLoadTestScript>("Menu", null, ("saveEvent", save));
+            menu.Save();
+            menu.Load();
+            menu.Load();
+
+            Assert.Equal(new[] { 4, 7 }, ruins.GetPickedUpList().Concat(sanctuary.GetPickedUpList()));
         }
     }
 }

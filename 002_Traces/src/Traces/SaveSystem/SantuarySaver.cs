@@ -34,7 +34,9 @@ namespace Traces.SaveSystem
 			{
 				sanctuaryStates[i].SetActive(active[i]);
 			}
-			// Saved ids are replayed into the tracker without clearing it first, unlike RuinSaver.
+			// The tracker is emptied first, as RuinSaver does, so replaying the saved ids does not
+			// add to ids it already holds.
+			sanctuaryTracker.Reset();
 			foreach (int state in IDfromTracker)
 			{
 				sanctuaryTracker.PickUp(state);
