@@ -196,9 +196,9 @@ namespace UnityEngine
             if (target is GameObject g)
             {
                 foreach (var child in g.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (var c in g.components.ToArray().Reverse()) DestroyNow(c);
+                foreach (var c in g.components.Skip(1).Reverse().ToArray()) DestroyNow(c);
                 g.transform.parent?.children.Remove(g.transform);
-                g.destroyed = true;
+                g.destroyed = g.transform.destroyed = true;
                 objects.Remove(g);
             }
             else if (target is Component c)

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Traces;
 using Traces.SaveSystem;
+using Traces.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -221,6 +222,48 @@ namespace Traces.Tests
             menu.Load();
 
             Assert.Equal(new[] { 4, 7 }, ruins.GetPickedUpList().Concat(sanctuary.GetPickedUpList()));
+        }
+
+        [Fact]
+        public void ContinueLoadsTheLevelThenRaisesTheSaveForItsSavers()
+        {
+            var (menu, box, _) = BuildBox(Event());
+            box.localPosition = new Vector3(3, 0, 0);
+            menu.Save();
+            Engine.Reset();
+
+            var save = Event();
+            Engine.SceneBuilders["Level"] = () => BuildBox(save);
+            var button = Go("Load");
+            var hider = Make<HideLoadButtonWithoutSave>("MainMenu", null, ("loadButton", button));
+            var loading = Make<LoadingScreen>(null, Go("Loading", false), ("saveEvent", save));
+            Frames(1);
+            Assert.True(button.activeSelf);
+            loading.LoadSceneWithSave("Level");
+            Assert.True(loading.gameObject.activeSelf);
+            Frames(2);
+            Assert.Null(GameObject.Find("Box"));
+            Frames(1);
+
+            Assert.Equal(new Vector3(3, 0, 0), GameObject.Find("Box").transform.localPosition);
+            Assert.False(hider);
+        }
+
+        [Fact]
+        public void LoadButtonFollowsTheSaveFileOnEachEnable()
+        {
+            var button = Go("Load");
+            var menu = Make<HideLoadButtonWithoutSave>("MainMenu", null, ("loadButton", button)).gameObject;
+            Frames(1);
+            Assert.False(button.activeSelf);
+            menu.SetActive(false);
+            SaveSystemUtilities.Save(new SaveData());
+            menu.SetActive(true);
+            Assert.True(button.activeSelf);
+            menu.SetActive(false);
+            SaveSystemUtilities.Delete();
+            menu.SetActive(true);
+            Assert.False(button.activeSelf);
         }
     }
 }
