@@ -210,7 +210,7 @@ namespace Traces.Tests
         }
 
         [Fact]
-        public void LoadingTwiceLeavesEachTrackerWithTheSavedIds()
+        public void LoadingOntoATrackerThatHoldsIdsLeavesOnlyTheSavedIds()
         {
             var (save, ruins, sanctuary) = (Event(), Tracker(), Tracker());
             var (play, _) = Level(save, ruins, sanctuary);
@@ -218,6 +218,8 @@ namespace Traces.Tests
             play();
             var menu = Make<SaveAndLoadTestScript>("Menu", null, ("saveEvent", save));
             menu.Save();
+            ruins.PickUp(9);
+            sanctuary.PickUp(9);
             menu.Load();
             menu.Load();
 
