@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Traces;
 using Traces.UI;
 using UnityEngine;
@@ -20,9 +21,7 @@ namespace Traces.Tests
         static T Gate<T>(GameEvent raised, params (string, object)[] fields) where T : TriggerEvent
         {
             var gate = Make<BoxCollider>("Gate");
-            Make<T>(null, gate.gameObject, ("raisedEvent", raised));
-            foreach (var (field, value) in fields) Engine.Set(gate.GetComponent<T>(), field, value);
-            return gate.GetComponent<T>();
+            return Make<T>(null, gate.gameObject, fields.Append(("raisedEvent", raised)).ToArray());
         }
 
         [Fact]
