@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
+    public enum AvatarIKGoal { LeftFoot, RightFoot, RightHand }
 
     public class Animator : Behaviour
     {
@@ -16,8 +16,6 @@ namespace UnityEngine
         private float stateTime;
         private Vector3[] ikPosition = new Vector3[4];
         private float[] ikPositionWeight = new float[4], ikRotationWeight = new float[4];
-        internal Vector3 lookAtPosition;
-        internal float lookAtWeight;
 
         public float speed { get; set; } = 1f;
         /// <summary>Root motion of the current frame, set by the host.</summary>
@@ -36,7 +34,6 @@ namespace UnityEngine
                     animator.stateTime += Time.deltaTime * animator.speed;
                     System.Array.Clear(animator.ikPositionWeight);
                     System.Array.Clear(animator.ikRotationWeight);
-                    animator.lookAtWeight = 0;
                     foreach (var script in g.GetComponents<MonoBehaviour>())
                         if (script.isActiveAndEnabled && !script.destroyed) Engine.Call(script, "OnAnimatorIK", 0);
                 }
@@ -62,9 +59,8 @@ namespace UnityEngine
         public void SetFloat(int id, float value) => parameters[id] = value;
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => parameters.TryGetValue(id, out var value) ? value : 0f;
-        /// <summary>A trigger stays set (GetBool reads it) until ResetTrigger: there are no transitions to use it up.</summary>
+        /// <summary>A trigger stays set (GetBool reads it): there are no transitions to use it up.</summary>
         public void SetTrigger(int id) => SetBool(id, true);
-        public void ResetTrigger(int id) => SetBool(id, false);
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {
@@ -80,8 +76,8 @@ namespace UnityEngine
         public float GetIKPositionWeight(AvatarIKGoal goal) => ikPositionWeight[(int)goal];
         public void SetIKRotationWeight(AvatarIKGoal goal, float value) => ikRotationWeight[(int)goal] = value;
         public float GetIKRotationWeight(AvatarIKGoal goal) => ikRotationWeight[(int)goal];
-        public void SetLookAtWeight(float weight, float bodyWeight = 0f, float headWeight = 1f, float eyesWeight = 0f) => lookAtWeight = weight;
-        public void SetLookAtPosition(Vector3 lookAtPosition) => this.lookAtPosition = lookAtPosition;
+        public void SetLookAtWeight(float weight, float bodyWeight = 0f, float headWeight = 1f, float eyesWeight = 0f) { }
+        public void SetLookAtPosition(Vector3 lookAtPosition) { }
     }
 
     public struct AnimatorStateInfo

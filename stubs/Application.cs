@@ -6,8 +6,8 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { WindowsEditor = 7, LinuxPlayer = 13, Android = 11 }
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum RuntimePlatform { LinuxPlayer = 13, Android = 11 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3 }
 
     public static class Application
     {
@@ -71,7 +71,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Application.Log(LogType.Log, message);
-        public static void Log(object message, Object context) => Log(message);
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogError(object message) => Application.Log(LogType.Error, message);
         public static void LogError(object message, Object context) => LogError(message);

@@ -229,11 +229,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var c in coroutines.Where(c => c.owner == owner && c.stack.Contains(routine))) c.stopped = true;
-        }
-
         internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (var c in coroutines.Where(c => ReferenceEquals(c.owner, owner))) c.stopped = true;
@@ -336,7 +331,7 @@ namespace UnityEngine
 
         /// <summary>Object.Instantiate: a copy with its children and components, references inside
         /// the copy pointing into the copy.</summary>
-        internal static Object Clone(Object original, Transform parent, bool place, Vector3 position = default, Quaternion rotation = default)
+        internal static Object Clone(Object original)
         {
             if (original is ScriptableObject asset)
             {
@@ -354,13 +349,7 @@ namespace UnityEngine
                 copyFields(pair.Key, pair.Value, map);
                 ApplyDefaults(pair.Value);
             }
-            if (parent is null) root.transform.SetParent(null, false);
-            else root.transform.SetParent(parent, false);
-            if (place)
-            {
-                root.transform.position = position;
-                root.transform.rotation = rotation;
-            }
+            root.transform.SetParent(null, false);
             root.active = source.activeSelf;
             if (root.activeInHierarchy) ActivateTree(root.transform);
             return map[original];

@@ -117,11 +117,9 @@ namespace UnityEngine
         internal TextAsset(string file)
         {
             text = File.ReadAllText(file);
-            bytes = File.ReadAllBytes(file);
         }
 
         public string text { get; }
-        public byte[] bytes { get; }
     }
 
     /// <summary>Assets from the Resources/ folders copied to the output: the path is relative to

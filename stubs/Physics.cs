@@ -10,17 +10,15 @@ using Newtonsoft.Json;
 
 namespace UnityEngine
 {
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum QueryTriggerInteraction { UseGlobal, Ignore }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Acceleration, Impulse }
 
     [Serializable]
     public struct LayerMask
     {
         [SerializeField] private int m_Mask;
         private static Dictionary<string, int> names;
-
-        public int value { get => m_Mask; set => m_Mask = value; }
 
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int mask) => new LayerMask { m_Mask = mask };
@@ -40,9 +38,6 @@ namespace UnityEngine
             }
             return names.TryGetValue(layerName, out var layer) ? layer : -1;
         }
-
-        public static int GetMask(params string[] layerNames) =>
-            layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (mask, l) => mask | 1 << l);
     }
 
     public struct RaycastHit

@@ -69,13 +69,11 @@ namespace UnityEngine.Playables
         internal class Data
         {
             internal IExposedPropertyTable resolver;
-            internal bool destroyed;
         }
         internal Data data;
 
         public static PlayableGraph Create(string name = null) => new PlayableGraph { data = new Data() };
-        public bool IsValid() => data != null && !data.destroyed;
-        public void Destroy() => data.destroyed = true;
+        public bool IsValid() => data != null;
         public IExposedPropertyTable GetResolver() => data.resolver;
         public void SetResolver(IExposedPropertyTable resolver) => data.resolver = resolver;
 
@@ -93,23 +91,20 @@ namespace UnityEngine.Playables
     {
         internal class Node
         {
-            internal PlayableGraph.Data graph;
             internal PlayableBehaviour behaviour;
             internal Node[] inputs;
             internal float[] weights;
         }
         internal Node node;
 
-        public static Playable Null => default;
-
         /// <summary>A playable with inputCount empty input ports of weight 0.</summary>
         public static Playable Create(PlayableGraph graph, int inputCount = 0)
         {
             if (!graph.IsValid()) throw new InvalidOperationException("The PlayableGraph is invalid.");
-            return new Playable { node = new Node { graph = graph.data, inputs = new Node[inputCount], weights = new float[inputCount] } };
+            return new Playable { node = new Node { inputs = new Node[inputCount], weights = new float[inputCount] } };
         }
 
-        public bool IsValid() => node != null && !node.graph.destroyed;
+        public bool IsValid() => node != null;
         public int GetInputCount() => valid().inputs.Length;
         public Playable GetInput(int inputPort) => new Playable { node = valid().inputs[inputPort] };
         public float GetInputWeight(int inputIndex) => valid().weights[inputIndex];

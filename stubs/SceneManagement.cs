@@ -48,7 +48,6 @@ namespace UnityEngine.SceneManagement
     internal class SceneData
     {
         internal string name;
-        internal int buildIndex;
         internal bool isLoaded = true;
     }
 
@@ -58,9 +57,7 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { this.data = data; }
 
         public string name => data?.name;
-        public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data != null && data.isLoaded;
-        public bool IsValid() => data != null;
         public GameObject[] GetRootGameObjects()
         {
             var scene = data;
@@ -103,7 +100,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
-            var loaded = new SceneData { name = sceneName, buildIndex = scenes.Count };
+            var loaded = new SceneData { name = sceneName };
             if (mode == LoadSceneMode.Single)
                 foreach (var old in scenes.ToList()) unload(old);
             scenes.Add(loaded);
