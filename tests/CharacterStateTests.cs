@@ -39,14 +39,7 @@ namespace Traces.Tests
             Make<CharacterStateManager>(null, player, ("listened", input), ("characterState", state), ("playerObject", player),
                 ("surfingUnlocked", surf), ("glidingUnlocked", glide), ("debugWalkKey", KeyCode.W), ("debugSurfingKey", KeyCode.S), ("debugGlidingKey", KeyCode.G));
 
-        internal static List<T> Record<T>(GameEvent e, Func<EventArgs, T> read)
-        {
-            var list = new List<T>();
-            e.OnRaisedArgs += a => list.Add(read(a));
-            return list;
-        }
-
-        internal static List<CharacterState> States(GameEvent e) => Record(e, a => ((CharacterStateArgs)a).State);
+        internal static List<CharacterState> States(GameEvent e) => Heard(e, a => ((CharacterStateArgs)a).State);
 
         internal static UnityEvent Log(List<string> log, string line)
         {
@@ -73,7 +66,7 @@ namespace Traces.Tests
         {
             GameEvent input = Event(), state = Event(), respawn = Event();
             var states = States(state);
-            var respawns = Record(respawn, a => ((SpawnPointArgs)a).Respawn);
+            var respawns = Heard(respawn, a => ((SpawnPointArgs)a).Respawn);
             var log = new List<string>();
             Ground();
             var player = Player(3, input, state);
@@ -141,7 +134,7 @@ namespace Traces.Tests
         public void FallingBodyRaisesFallThenLandsAsTheStateManagerHears()
         {
             GameEvent input = Event(), state = Event();
-            var inputs = Record(input, a => ((CharacterInputArgs)a).Input);
+            var inputs = Heard(input, a => ((CharacterInputArgs)a).Input);
             var states = States(state);
             Ground();
             var player = Player(1.5f, input, state);
@@ -159,7 +152,7 @@ namespace Traces.Tests
         public void LandsHardOnABigDropNeverFallsWhileGlidingAndFallsEveryStepOverNothing()
         {
             GameEvent input = Event(), state = Event();
-            var inputs = Record(input, a => ((CharacterInputArgs)a).Input);
+            var inputs = Heard(input, a => ((CharacterInputArgs)a).Input);
             var walk = Ground();
             var surf = Box("surf", new Vector3(0, -2, 0), Vector3.one, 9);
             var player = Player(0.4f, input, state, 9);

@@ -9,14 +9,8 @@ namespace Traces.Tests;
 
 public class ControlTests : EngineTest
 {
-    static List<string> Heard(GameEvent raised)
-    {
-        var heard = new List<string>();
-        var response = new ArgEvent();
-        response.AddListener(a => heard.Add(a is InputEventArgs i ? $"{i.MovementAxes}{i.MoveDistance:F2}" : a is CharacterInputArgs c ? $"{c.Input}" : $"{((CharacterStateArgs)a).State}"));
-        Make<EventResponder>("heard", null, ("listened", raised), ("response", response));
-        return heard;
-    }
+    static List<string> Heard(GameEvent raised) =>
+        Heard(raised, a => a is InputEventArgs i ? $"{i.MovementAxes}{i.MoveDistance:F2}" : a is CharacterInputArgs c ? $"{c.Input}" : $"{((CharacterStateArgs)a).State}");
 
     static Touch T(int id, TouchPhase phase, float x, float y, float dy = 0) =>
         new Touch { fingerId = id, phase = phase, position = new Vector2(x, y), deltaPosition = new Vector2(0, dy) };

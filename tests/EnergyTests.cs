@@ -33,15 +33,8 @@ namespace Traces.Tests
             return image;
         }
 
-        protected static List<EventArgs> Record(GameEvent raised, Action<EventArgs> also = null)
-        {
-            var got = new List<EventArgs>();
-            var response = new ArgEvent();
-            response.AddListener(got.Add);
-            if (also != null) response.AddListener(a => also(a));
-            Make<EventResponder>(null, null, ("listened", raised), ("response", response));
-            return got;
-        }
+        protected static List<EventArgs> Record(GameEvent raised, Action<EventArgs> also = null) =>
+            Heard(raised, a => { also?.Invoke(a); return a; });
 
         /// <summary>Rings: acquired 1-4, then required 1-3.</summary>
         protected static EnergyRequiredDisplay Display(GameEvent required, GameEvent light, GameEvent spend, out Image[] rings, out GameObject ui)

@@ -44,6 +44,16 @@ namespace Traces.Tests
 
         protected static GameEvent Event() => ScriptableObject.CreateInstance<GameEvent>();
 
+        /// <summary>What an event raises, heard through an EventResponder as the game's listeners hear it.</summary>
+        protected static List<T> Heard<T>(GameEvent raised, Func<EventArgs, T> read)
+        {
+            var heard = new List<T>();
+            var response = new ArgEvent();
+            response.AddListener(a => heard.Add(read(a)));
+            Make<EventResponder>("heard", null, ("listened", raised), ("response", response));
+            return heard;
+        }
+
         protected static void Frames(int count, float deltaTime = 0.02f)
         {
             for (int i = 0; i < count; i++) Engine.Frame(deltaTime);

@@ -67,7 +67,7 @@ namespace Traces.Tests
         [Fact]
         public void OnlyThePlayerDiesAndOnlyFromAHitAtTheThresholdWhileAnythingMovesTheCheckpoint()
         {
-            var raised = Record(spawns, a => ((SpawnPointArgs)a).Respawn ? "respawn" : ((SpawnPointArgs)a).SpawnPoint.transform.position.x.ToString());
+            var raised = Heard(spawns, a => ((SpawnPointArgs)a).Respawn ? "respawn" : ((SpawnPointArgs)a).SpawnPoint.transform.position.x.ToString());
             Scene();
             var player = Body("player", "Player");
             var crate = Body("crate", "Untagged");

@@ -8,15 +8,6 @@ namespace Traces.Tests
 {
     public abstract class LevelTest : EngineTest
     {
-        protected static List<T> Heard<T>(GameEvent e, Func<EventArgs, T> read)
-        {
-            var heard = new List<T>();
-            var response = new ArgEvent();
-            response.AddListener(a => heard.Add(read(a)));
-            Make<EventResponder>("heard", null, ("listened", e), ("response", response));
-            return heard;
-        }
-
         protected static GameObject At(string name, float x, float y = 0, bool active = true)
         {
             var go = new GameObject(name);
