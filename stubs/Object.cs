@@ -114,7 +114,7 @@ namespace UnityEngine
             foreach (var c in components.ToArray())
                 if (c is MonoBehaviour) received |= Engine.Call(c, methodName, value);
             if (!received)
-                throw new MissingMethodException($"SendMessage {methodName} has no receiver on {name}");
+                Debug.LogError($"SendMessage {methodName} has no receiver!");
         }
 
         public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
