@@ -34,8 +34,6 @@ namespace UnityEngine
             Time.unscaledDeltaTime = deltaTime;
             Time.frameDeltaTime = deltaTime * Time.timeScale;
             Time.time += Time.frameDeltaTime;
-            Time.unscaledTime += deltaTime;
-            Time.realtimeSinceStartup += deltaTime;
 
             foreach (var g in live()) ActivateTree(g.transform);
             foreach (var b in scripts(false))
@@ -435,14 +433,12 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
         public static int frameCount { get; internal set; }
 
         internal static void Reset()
         {
             inFixedStep = false;
-            frameDeltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0;
+            frameDeltaTime = unscaledDeltaTime = time = 0;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;
             frameCount = 0;
