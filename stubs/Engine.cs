@@ -174,7 +174,6 @@ namespace UnityEngine
 
         internal static void DeactivateTree(Transform root)
         {
-            if (!root.gameObject.activeSelf && root.gameObject.components.OfType<Behaviour>().All(b => !b.onEnableSent)) return;
             foreach (var b in root.gameObject.components.OfType<Behaviour>().ToArray())
             {
                 SendDisable(b);

@@ -99,6 +99,7 @@ namespace Traces.Tests
             Make<SpeedBoostSpawner>(null, null, ("listened", boost), ("boostPool", pool), ("onSpeedBoostStart", started));
             var boosts = Boosts(out _, out var meters);
             Responder(started, boosts.UseBoost);
+            var starts = Heard(started, a => a);
             var subtitles = Record(subtitle);
             var player = Player();
             var tap = Make<SpeedBoostOnTap>(null, player, ("listened", input), ("speedBoostEvent", boost));
@@ -119,7 +120,10 @@ namespace Traces.Tests
             Assert.False(meters[0].CooledDown());
             Engine.Frame(0.5f);
             Assert.Equal(5f, shared.Value);
-            Frames(3, 0.5f);
+            Engine.Frame(0.5f);
+            Tap(); // every copy is out: no boost, no start event, no meter spent
+            Assert.Equal((1, true), (starts.Count, meters[0].CooledDown()));
+            Frames(2, 0.5f);
             Assert.Equal((0f, true), (shared.Value, GameObject.Find("boost(Clone)") != null));
             Engine.Frame(0.5f);
             Assert.True(GameObject.Find("boost(Clone)") == null && meters[0].CooledDown());

@@ -96,7 +96,9 @@ namespace Traces.Tests
             Image image(string name) => new GameObject(name).AddComponent<Image>();
             var display = Make<JoystickDisplay>("display", null, ("joystickRing", image("ring")), ("dragHead", image("head")), ("dragTrail", image("trail")));
             display.Press();
-            var switcher = Make<JoystickDisplaySwitcher>("switcher", null, ("joystickDisplay", display));
+            var hud = new GameObject("hud");
+            var switcher = Make<JoystickDisplaySwitcher>(null, new GameObject("switcher"), ("joystickDisplay", display));
+            switcher.transform.SetParent(hud.transform);
             Assert.Equal((true, false), (display.enabled, display.joystickRing.enabled));
             display.Press();
             switcher.Switch();
@@ -104,8 +106,11 @@ namespace Traces.Tests
             switcher.Switch();
             Assert.True(display.enabled);
             display.Press();
-            switcher.gameObject.SetActive(false);
+            var hider = Make<Toggler>("hider", null, ("objList", new List<GameObject> { hud }));
+            hider.Toggle();
             Assert.Equal((false, false), (display.enabled, display.dragTrail.enabled));
+            hider.Toggle();
+            Assert.True(display.enabled);
         }
 
         [Fact]

@@ -21,10 +21,9 @@ namespace Traces
         {
             if(unlocked)
             {
-                boostPool.Spawn();
-                // Optional event. It fires only after a spawn, unlike listeners of the raw input
-                // event.
-                if (onSpeedBoostStart != null)
+                // Optional event. It fires only when a copy was spawned, unlike listeners of the
+                // raw input event.
+                if (boostPool.Spawn() != null && onSpeedBoostStart != null)
                 {
                     onSpeedBoostStart.Raise();
                 }
