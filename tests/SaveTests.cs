@@ -159,13 +159,16 @@ namespace Traces.Tests
             {
                 for (int i = 0; i < 2; i++) { display.UnlockBoost(); pool.Expand(); shield.UpgradeShield(); }
                 cig.isGrounded = false;
+                cm.SetIsWalking(false);
+                cig.SetPosition(new() { Vector3.up, Vector3.right });
+                cig.SetFloats(new() { 1, 2 });
                 move.Raise(new InputEventArgs(new Vector3(1, 0, 1), 1));
                 csm.ToggleSurfing(true);
                 sss.ToggleUnlockSurfing(true);
                 input.Raise(new CharacterInputArgs(CharacterStateManager.Input.ShieldDown));
                 sss.Surf();
                 energy.AddEnergy(6);
-                lm.SetRuinRebuilt(2);
+                lm.SetRuinRebuilt(1);
                 shard.Raise();
                 pickups[1].SetActive(false);
                 ruinStates[0].SetActive(false);
@@ -177,7 +180,7 @@ namespace Traces.Tests
                 ui.setImageTrue(UISaver.ImageSave.Walk);
             }
             string flags(GameObject[] gos) => string.Concat(gos.Select(g => g.activeSelf ? 1 : 0));
-            return (play, () => string.Join(" ", display.GetBoostsUnlocked(), flags(meters), Enumerable.Range(0, 3).Count(_ => pool.Spawn() != null),
+            return (play, () => string.Join("|", display.GetBoostsUnlocked(), flags(meters), Enumerable.Range(0, 3).Count(_ => pool.Spawn() != null),
                 cig.isGrounded, string.Join(",", cig.GetPositions()), string.Join(",", cig.GetFloats()), cm.GetMoveDirection(), cm.GetDesiredRotation().eulerAngles,
                 cm.GetIsWalking(), csm.currentState, string.Join(",", csm.getBoolState()), energy.GetEnergy(), shieldUI.activeSelf, lm.GetRuinRebuilt(),
                 lm.GetCollectables(), flags(stages), flags(trails), flags(pickups), flags(ruinStates), string.Join(",", ruins.GetPickedUpList()),
@@ -194,19 +197,19 @@ namespace Traces.Tests
             var (play, state) = Level(save, Tracker(), Tracker());
             GameObject.Find("Player").transform.position = new Vector3(0, 5, 0);
             Frames(1);
+            var fresh = state();
             play();
             var saved = state();
             Make<SaveAndLoadTestScript>("Menu", null, ("saveEvent", save)).Save();
 
             Engine.Reset();
             save = Event();
-            (_, state) = Level(save, Tracker(), Tracker());
-            Frames(1);
-            var fresh = state();
-            Make<SaveAndLoadTestScript>("Menu", null, ("saveEvent", save)).Load();
+            Engine.SceneBuilders["Level"] = () => (_, state) = Level(save, Tracker(), Tracker());
+            Make<LoadingScreen>(null, Go("Loading", false), ("saveEvent", save)).LoadSceneWithSave("Level");
+            Frames(3);
 
             Assert.Equal(saved, state());
-            Assert.NotEqual(fresh, saved);
+            Assert.All(fresh.Split('|').Zip(saved.Split('|')), part => Assert.NotEqual(part.First, part.Second));
         }
 
         [Fact]

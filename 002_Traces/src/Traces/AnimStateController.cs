@@ -77,13 +77,17 @@ namespace Traces {
         private int surfSteerYHash = Animator.StringToHash("SurfSteerY");
         #endregion
 
+        void Awake()
+        {
+            animator = GetComponent<Animator>();
+            isSurfingUnlockedScript = gameObject.GetComponentInParent<SurfSlideSwapper>();
+        }
+
         void Start()
         {
             // Starts the spring at the follow point so the first surf frame gives a SurfSteerY of
             // zero.
             springPosition = springFollowPoint.position.y;
-            animator = GetComponent<Animator>();
-            isSurfingUnlockedScript = gameObject.GetComponentInParent<SurfSlideSwapper>();
         }
 
         private void Update()

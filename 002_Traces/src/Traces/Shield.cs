@@ -32,8 +32,8 @@ namespace Traces
 		private bool blinkShield;                                   // to do a shield blink after movement disruption
 		private float blinkShieldTime;                              // blink time
 
-		// Start is called before the first frame update
-		void Start()
+		// Awake, so a save restored before the first frame can change the texture
+		void Awake()
 		{
 			rends = new Renderer[shieldRings.Length];
 			//getting all the renderers from the shield rings...
@@ -42,6 +42,11 @@ namespace Traces
 				rends[i] = shieldRings[i].GetComponent<Renderer>();
 			}
 			shieldRend = shield.GetComponent<Renderer>();
+		}
+
+		// Start is called before the first frame update
+		void Start()
+		{
 			ChangeShieldTexture();
 
 		}

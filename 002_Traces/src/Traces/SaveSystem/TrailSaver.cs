@@ -16,12 +16,13 @@ namespace Traces.SaveSystem
 
 		protected override void OnAfterDeserialize()
 		{
-			// Trails are rebuilt from saved names, so the list follows what was saved rather than
-			// the scene.
+			// Trails are rebuilt from saved names, looked up among the listed trails (closed,
+			// inactive ones too), so the list follows what was saved.
+			List<GameObject> listed = new List<GameObject>(trails);
 			trails.Clear();
 			foreach (string id in trailsID)
 			{
-				trails.Add(GameObject.Find(id));
+				trails.Add(listed.Find(t => t.name == id));
 			}
 			for(int i = 0; i < trails.Count; i++)
 			{
