@@ -93,7 +93,8 @@ namespace Traces.Tests
         {
             GameEvent input = Event(), state = Event();
             var states = States(state);
-            var player = Player(0, input, state);
+            Ground();
+            var player = Player(0.4f, input, state);
             var manager = Manager(player, input, state, false, true);
             player.SetActive(true);
             Frames(1);
@@ -142,14 +143,14 @@ namespace Traces.Tests
             Manager(player, input, state, false, false);
             player.SetActive(true);
 
-            Frames(40);
+            Frames(24);
 
             Assert.Equal(new[] { In.Fall, In.Land }, inputs);
             Assert.Equal(new[] { Falling, Walking }, states);
         }
 
         [Fact]
-        public void LandsHardOnABigDropNeverFallsWhileGlidingAndFallsEveryStepOverNothing()
+        public void LandsHardOnABigDropFallsOnceOffADeepEdgeAndNeverWhileGliding()
         {
             GameEvent input = Event(), state = Event();
             var inputs = Heard(input, a => ((CharacterInputArgs)a).Input);
@@ -169,13 +170,12 @@ namespace Traces.Tests
             At(0, 0.6f);
             At(0, 3, 2);
             At(0, 0.4f);
+            At(100, 0.4f, 2);
+            At(0, 0.4f);
             state.Raise(new CharacterStateArgs(Gliding));
             At(0, 3);
-            At(100, 3);
-            state.Raise(new CharacterStateArgs(Falling));
-            At(100, 3, 2);
 
-            Assert.Equal(new[] { In.Fall, In.LandHard, In.Fall, In.Fall }, inputs);
+            Assert.Equal(new[] { In.Fall, In.LandHard, In.Fall, In.Land }, inputs);
             Assert.False(grounded.isGrounded);
         }
     }

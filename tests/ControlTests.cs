@@ -49,7 +49,7 @@ public class ControlTests : EngineTest
     }
 
     [Fact]
-    public void KeysHoldAndSwipesMoveAlongTheCamera()
+    public void KeysHoldAndSwipesSendTheirDirectionUnturnedByTheCamera()
     {
         var cam = new GameObject("cam", typeof(Camera)) { tag = "MainCamera" };
         cam.transform.rotation = Quaternion.Euler(30, 90, 0);
@@ -69,8 +69,8 @@ public class ControlTests : EngineTest
         Mouse(false, 1502, 102);
 
         Assert.Equal(new[] { "(0.71, 0.00, 0.71)1.00" }, k);
-        Assert.Equal(new[] { "(0.87, 0.00, 0.00)1.00" }, h);
-        Assert.Equal(new[] { "(233.83, 0.00, 0.00)1.00", "(0.00, 0.00, 0.00)0.00" }, s);
+        Assert.Equal(new[] { "(0.00, 0.00, 1.00)1.00" }, h);
+        Assert.Equal(new[] { "(0.00, 0.00, 270.00)1.00", "(0.00, 0.00, 0.00)0.00" }, s);
     }
 
     [Fact]
@@ -149,17 +149,17 @@ public class ControlTests : EngineTest
     }
 
     [Fact]
-    public void OnlyAStillReleaseOnTheRightRaisesWreck()
+    public void OnlyAStillPressAndReleaseOnTheRightRaisesWreck()
     {
         var input = Event();
         var heard = Heard(input);
         Make<TapInput>(null, null, ("inputEvent", input), ("maxDistance", 10f));
 
-        foreach (var (x, after) in new[] { (1500f, 1505f), (1500f, 1600f), (500f, 500f) })
+        foreach (var (x, y) in new[] { (1500f, 505f), (1500f, 600f), (500f, 500f) })
         {
             Mouse(true, x, 500);
-            Mouse(false, x, 500);
-            Mouse(false, after, 500);
+            Mouse(false, x, y);
+            Engine.Frame();
         }
 
         Assert.Equal(new[] { "Wreck" }, heard);

@@ -149,7 +149,7 @@ public class ShieldRideTests : EngineTest
     }
 
     [Fact]
-    public void SlideSwitchSwapsBodiesAndTheCameraFollows()
+    public void SlideSwitchSwapsBodiesOnAndOffTheBoardAndTheCameraFollows()
     {
         GameObject walk = new GameObject("walk", typeof(Rigidbody)), board = new GameObject("board", typeof(Rigidbody));
         board.SetActive(false);
@@ -157,17 +157,19 @@ public class ShieldRideTests : EngineTest
         var cam = Make<SmoothCamera>(null, null, ("target", walk.transform));
         cam.transform.position = new Vector3(1, 12, -7);
         Make<SlideSwitch>(null, null, ("listened", state), ("slideGameObject", board), ("walkGameObject", walk), ("cameraScript", cam));
+        Make<CharacterStateManager>(null, null, ("listened", input), ("characterState", state), ("surfingUnlocked", true), ("playerObject", walk));
         Engine.Frame();
 
-        state.Raise(new CharacterStateArgs(CharacterState.Surfing));
+        input.Raise(new CharacterInputArgs(Key.Fall));
+        input.Raise(new CharacterInputArgs(Key.ShieldDown));
         Engine.Frame();
         Assert.True(board.activeSelf && !walk.activeSelf && board.transform.rotation == walk.transform.rotation);
         Assert.Equal("(1.00, 2.50, 3.00)(1.00, 12.05, -7.00)", $"{board.transform.position}{cam.transform.position}");
 
         board.transform.position = new Vector3(11, 2.5f, 3);
-        state.Raise(new CharacterStateArgs(CharacterState.Falling));
+        input.Raise(new CharacterInputArgs(Key.ShieldDown));
         Engine.Frame();
-        Assert.True(!board.activeSelf && walk.transform.rotation == Quaternion.identity);
+        Assert.True(!board.activeSelf && walk.activeSelf && walk.transform.rotation == Quaternion.identity);
         Assert.Equal(("(11.00, 3.00, 3.00)", 2f), ($"{walk.transform.position}", cam.transform.position.x));
     }
 }

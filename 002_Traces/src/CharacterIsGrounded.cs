@@ -112,9 +112,8 @@ public class CharacterIsGrounded : Traces.EventListener<Traces.CharacterStateArg
         }
         else {
             sphereHitCreated = false;
-            // This branch only runs when isGrounded is already false, so with no ground in range
-            // Fall is raised again on every physics step until something is hit.
-            if (!isGrounded) {
+            // Leaving the ground with no ground in range raises Fall once.
+            if (isGrounded) {
                 sphereDistanceToGround = rayRange;
                 isGrounded = false;
                 if (currentState != Traces.CharacterState.Gliding) {

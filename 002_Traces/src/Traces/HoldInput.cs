@@ -34,9 +34,8 @@ namespace Traces
 
     protected override InputEventArgs evaluateAxes()
     {
-      // The camera forward is flattened onto the ground. It is not renormalized, so a tilted
-      // camera yields a shorter vector.
-      direction = mainCamera.TransformDirection(new Vector3(0, 0, 1));
+      // Plain forward, as keyboard and joystick send it: CharacterMovement turns it by the camera.
+      direction = new Vector3(0, 0, 1);
       direction.y = 0;
       hasNewKey = false;
       return new InputEventArgs(direction , 1);

@@ -44,8 +44,8 @@ namespace Traces
                 
 
             }
-            //from SLIDE --> WALK
-            else if (currentState == CharacterState.Falling)
+            //from SLIDE --> WALK, on any state after Surfing
+            else if (slideGameObject.activeSelf)
             {
                 slideGameObject.SetActive(false);
                 walkGameObject.SetActive(true);

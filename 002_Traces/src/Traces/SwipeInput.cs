@@ -50,8 +50,9 @@ namespace Traces
       // and magnitude.
       if(lastSwipeDelta.sqrMagnitude > minSwipeLength * minSwipeLength)
       {
-        // The direction is camera-relative and flattened. Its length stays in pixels.
-        direction = mainCamera.TransformDirection(new Vector3(lastSwipeDelta.x, 0, lastSwipeDelta.y));
+        // The direction is sent unturned, as keyboard and joystick send it: CharacterMovement turns
+        // it by the camera. Its length stays in pixels.
+        direction = new Vector3(lastSwipeDelta.x, 0, lastSwipeDelta.y);
         direction.y = 0;
 
         // Swipe length is measured against half the screen height.

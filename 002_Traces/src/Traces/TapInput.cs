@@ -10,7 +10,6 @@ namespace Traces
     [SerializeField] private GameEvent inputEvent;
     [Tooltip("Maximum finger movement measured in pixels allowed to consider the tap as a tap and not a swipe")]
     [SerializeField] private float maxDistance;
-    bool tapped;
     Vector3 tappedPosition;
     Ray ray;
     RaycastHit hit;
@@ -18,13 +17,15 @@ namespace Traces
     // Update is called once per frame
     private void Update()
     {
-      
-      // The tap is judged one frame after release, comparing the release point with the current
-      // pointer position.
-      if (tapped)
+      // The press point is kept, and the tap is judged on release against it.
+      if (Input.GetMouseButtonDown(0))
       {
-        tapped = !tapped;
-        // Movement beyond maxDistance pixels since release counts as a swipe, so nothing is
+        tappedPosition = Input.mousePosition;
+      }
+
+      if (Input.GetMouseButtonUp(0))
+      {
+        // Movement beyond maxDistance pixels since the press counts as a swipe, so nothing is
         // raised.
         if((tappedPosition - Input.mousePosition).sqrMagnitude > maxDistance * maxDistance)
         {
@@ -38,13 +39,6 @@ namespace Traces
             inputEvent.Raise(new CharacterInputArgs(CharacterStateManager.Input.Wreck));
           }
         }
-      }
-
-      if (Input.GetMouseButtonUp(0))
-      {
-        // Every release arms the check. Movement between press and release is not measured.
-        tapped = true;
-        tappedPosition = Input.mousePosition;
       }
     }
   }
