@@ -49,7 +49,7 @@ namespace Traces.Tests
             Input.SetMouseButton(0, true);
             Engine.Frame();
             Input.SetMouseButton(0, false);
-            Frames(2);
+            Frames(1);
         }
 
         [Fact]

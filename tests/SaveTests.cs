@@ -97,7 +97,8 @@ namespace Traces.Tests
             shieldGo.AddComponent<Renderer>();
             var shield = Make<Shield>(null, shieldGo, ("listened", idle), ("shield", shieldGo),
                 ("silverMaterial", new Material((Shader)null) { name = "silver" }), ("goldMaterial", new Material((Shader)null) { name = "gold" }));
-            var cig = Make<CharacterIsGrounded>(null, player, ("listened", state), ("inputEvent", input), ("rayPosition", player.transform));
+            var cig = Make<CharacterIsGrounded>(null, player, ("listened", state), ("inputEvent", input), ("rayPosition", player.transform),
+                ("walkMask", (LayerMask)1), ("rayRange", 2f), ("groundedDistanceThreshold", 2f));
             var cm = Make<CharacterMovement>(null, player, ("listened", move), ("rayPos", player.transform), ("shieldMesh", shieldGo.transform),
                 ("shieldArm", mesh.transform), ("futurePosObject", Go("Future")));
             var csm = Make<CharacterStateManager>(null, player, ("listened", input), ("characterState", state), ("playerObject", player));
@@ -195,7 +196,7 @@ namespace Traces.Tests
         {
             var save = Event();
             var (play, state) = Level(save, Tracker(), Tracker());
-            GameObject.Find("Player").transform.position = new Vector3(0, 5, 0);
+            new GameObject("Ground", typeof(BoxCollider)).transform.position = new Vector3(0, -2, 0);
             Frames(1);
             var fresh = state();
             play();
