@@ -7,18 +7,12 @@ namespace Traces
   /// </summary>
   public class HoldInput : InputProvider
   {
-    private Transform mainCamera;
     private Vector3 direction = Vector3.zero;
     private bool hasNewKey = false;
 
     protected override bool inputChanged
     {
       get { return hasNewKey; }
-    }
-
-    protected void Start()
-    {
-      mainCamera = Camera.main.transform;
     }
 
     protected void Update()
@@ -36,7 +30,6 @@ namespace Traces
     {
       // Plain forward, as keyboard and joystick send it: CharacterMovement turns it by the camera.
       direction = new Vector3(0, 0, 1);
-      direction.y = 0;
       hasNewKey = false;
       return new InputEventArgs(direction , 1);
     }

@@ -6,7 +6,6 @@ namespace Traces
   {
     [SerializeField] private float minSwipeLength = 5;
     [SerializeField] private float inputDistanceMultiplier = 2;
-    private Transform mainCamera;
     private Vector3 startMousePosition;
     private Vector3 lastSwipeDelta;
     private float timeSinceMoveStart;
@@ -17,11 +16,6 @@ namespace Traces
     protected override bool inputChanged
     {
       get { return hasNewSwipe; }
-    }
-
-    protected void Start()
-    {
-      mainCamera = Camera.main.transform;
     }
 
     protected void Update()
@@ -53,7 +47,6 @@ namespace Traces
         // The direction is sent unturned, as keyboard and joystick send it: CharacterMovement turns
         // it by the camera. Its length stays in pixels.
         direction = new Vector3(lastSwipeDelta.x, 0, lastSwipeDelta.y);
-        direction.y = 0;
 
         // Swipe length is measured against half the screen height.
         float halfScreenWidth = Screen.height / 2.0f;
