@@ -214,6 +214,27 @@ namespace Traces.Tests
         }
 
         [Fact]
+        public void ContinueWithASaveTakenWhileGlidingRestoresTheSaversAfterTheState()
+        {
+            var save = Event();
+            var (play, _) = Level(save, Tracker(), Tracker());
+            Frames(1);
+            play();
+            var csm = GameObject.Find("Player").GetComponent<CharacterStateManager>();
+            csm.ToggleGliding(true);
+            csm.currentState = CharacterState.Gliding;
+            Make<SaveAndLoadTestScript>("Menu", null, ("saveEvent", save)).Save();
+
+            Engine.Reset();
+            save = Event();
+            Engine.SceneBuilders["Level"] = () => Level(save, Tracker(), Tracker());
+            Make<LoadingScreen>(null, Go("Loading", false), ("saveEvent", save)).LoadSceneWithSave("Level");
+            Frames(3);
+
+            Assert.Equal(6, GameObject.Find("Energy").GetComponent<EnergyRequiredDisplay>().GetEnergy());
+        }
+
+        [Fact]
         public void LoadingOntoATrackerThatHoldsIdsLeavesOnlyTheSavedIds()
         {
             var (save, ruins, sanctuary) = (Event(), Tracker(), Tracker());

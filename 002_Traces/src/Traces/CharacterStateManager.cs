@@ -22,12 +22,16 @@ namespace Traces {
         [SerializeField] KeyCode debugGlidingKey;
         [SerializeField] KeyCode debugDieKey;
 
+        void Awake()
+        {
+            groundRayComponent = playerObject.GetComponent<global::CharacterIsGrounded>();
+        }
+
         void Start()
         {
             // Keeps the screen from dimming during play, which has no touch input for long
             // stretches.
             Screen.sleepTimeout = SleepTimeout.NeverSleep;
-            groundRayComponent = playerObject.GetComponent<global::CharacterIsGrounded>();
         }
 
         void Update()
