@@ -9,7 +9,7 @@ namespace Traces.Tests
         [Fact]
         public void CamTilterTiltsUpDownhillDownUphillAndEasesBackWhenLevel()
         {
-            var player = new GameObject("player").transform;
+            var player = new GameObject("player") { transform = { position = Vector3.up * 5 } }.transform;
             var freeLook = Make<CinemachineFreeLook>("freeLook");
             freeLook.m_YAxis.Value = 0.5f;
             Make<CamTilter>("tilter", null, ("playerTransform", player), ("freeLook", freeLook));

@@ -71,7 +71,7 @@ namespace Traces.Tests
             Assert.Equal((arm, new Vector3(-0.05f, -0.077f, 0.016f)), (shield.parent, shield.localPosition));
             Assert.Equal(new[] { false, false, true, true, false, false, false }, Bools(Wrecking));
             Assert.True(Bools(Dying)[4]);
-            Assert.True(Bools(Gliding)[5]);
+            Assert.Equal((false, true), (Bools(Gliding)[4], animator.GetBool("Gliding")));
             Frames(1);
             Assert.Equal(0f, animator.GetIKPositionWeight(AvatarIKGoal.LeftFoot));
             controller.SetGlidingSteering(1);
@@ -109,7 +109,7 @@ namespace Traces.Tests
             }
             var source = Skeleton("source", Vector3.one, Quaternion.Euler(90, 0, 0));
             var target = Skeleton("target", Vector3.zero, Quaternion.identity);
-            Make<AnimationBlend>("blend", null, ("sourceParent", source), ("targetParent", target));
+            Make<AnimationBlend>("blend", null, ("sourceParent", source), ("targetParent", target)).StartBlendAnimation(0.05f);
 
             Frames(1);
 
@@ -117,6 +117,8 @@ namespace Traces.Tests
             Assert.Equal(0.1f, hip.localPosition.x, 5);
             Assert.Equal(Vector3.zero, leg.localPosition);
             Assert.InRange(Quaternion.Angle(Quaternion.identity, leg.localRotation), 8f, 10f);
+            Frames(3);
+            Assert.True(hip.localPosition == Vector3.one && leg.localRotation == Quaternion.Euler(90, 0, 0));
         }
     }
 }

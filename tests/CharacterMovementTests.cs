@@ -45,6 +45,13 @@ namespace Traces.Tests
             tilt.Raise(new InputEventArgs(Vector3.right, 1));
             Frames(2);
             Assert.Equal(1.8f, Yaw - before, 3);
+
+            tilt.Raise(new InputEventArgs(Vector3.zero, 1));
+            Frames(1);
+            before = Yaw;
+            move.Raise(new InputEventArgs(Vector3.forward, 1));
+            Frames(1);
+            Assert.True(Yaw > before + 5);
         }
 
         [Fact]

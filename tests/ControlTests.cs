@@ -70,7 +70,7 @@ public class ControlTests : EngineTest
 
         Assert.Equal(new[] { "(0.71, 0.00, 0.71)1.00" }, k);
         Assert.Equal(new[] { "(0.00, 0.00, 1.00)1.00" }, h);
-        Assert.Equal(new[] { "(0.00, 0.00, 270.00)1.00", "(0.00, 0.00, 0.00)0.00" }, s);
+        Assert.Equal(new[] { "(0.00, 0.00, 270.00)1.00" }, s);
     }
 
     [Fact]

@@ -20,7 +20,7 @@ namespace Traces.Tests
 
         /// <summary>The settings menu as a run of the program loads it; the volume sliders call their
         /// setters as the inspector wires them.</summary>
-        private (PreferencesController prefs, Slider[] sliders, SharedRangeFloat tilt) menu(float savedTilt = 2)
+        private (PreferencesController prefs, Slider[] sliders, SharedRangeFloat tilt) menu(float savedTilt = 2, bool volumeSliders = true)
         {
             var tilt = ScriptableObject.CreateInstance<SharedRangeFloat>();
             (tilt.Value, tilt.Min, tilt.Max) = (savedTilt, 1, 5);
@@ -30,8 +30,9 @@ namespace Traces.Tests
             Make<EventResponder>("controls", null, ("listened", changeControls), ("response", response));
             var sliders = new Slider[4];
             for (int i = 0; i < 4; i++) (sliders[i] = new GameObject("slider " + i).AddComponent<Slider>()).maxValue = 100;
-            var prefs = Make<PreferencesController>("preferences", null, ("masterSlider", sliders[0]), ("musicSlider", sliders[1]),
-                ("SFXSlider", sliders[2]), ("tiltSensitivitySlider", sliders[3]), ("tiltSensitivity", tilt), ("changeControls", changeControls));
+            var volumes = volumeSliders ? sliders : new Slider[3];
+            var prefs = Make<PreferencesController>("preferences", null, ("masterSlider", volumes[0]), ("musicSlider", volumes[1]),
+                ("SFXSlider", volumes[2]), ("tiltSensitivitySlider", sliders[3]), ("tiltSensitivity", tilt), ("changeControls", changeControls));
             sliders[0].onValueChanged.AddListener(prefs.SetMasterVolume);
             sliders[1].onValueChanged.AddListener(prefs.SetMusicVolume);
             sliders[2].onValueChanged.AddListener(prefs.SetSfxVolume);
@@ -67,8 +68,8 @@ namespace Traces.Tests
         [Fact]
         public void TiltSliderWritesBackOnlyWhatIsSetAfterStart()
         {
-            var (_, sliders, tilt) = menu(9);
-            Assert.Equal((5f, 9f, 9f), (sliders[3].value, tilt.Value, PlayerPrefs.GetFloat("tilt_sens")));
+            var (_, sliders, tilt) = menu(9, volumeSliders: false);
+            Assert.Equal((5f, 9f, 9f, false), (sliders[3].value, tilt.Value, PlayerPrefs.GetFloat("tilt_sens"), controls[0]));
             sliders[3].value = 4;
             Assert.Equal((4f, 4f), (tilt.Value, PlayerPrefs.GetFloat("tilt_sens")));
         }

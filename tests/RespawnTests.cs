@@ -62,6 +62,14 @@ namespace Traces.Tests
             Assert.Equal(new[] { (-0.5f, false), (0f, false), (0.5f, false), (1f, true), (0.5f, true), (0f, true), (-0.5f, true), (-1f, true), (-1f, true) }, seen);
             Assert.Equal((new Vector3(10, 1, 0), 90f), (player.position, player.rotation.eulerAngles.y));
             Assert.Equal(new[] { CharacterState.Walking }, states);
+
+            // A second death while fading back in dissolves it again from there and respawns it.
+            spawns.Raise(new SpawnPointArgs(null, true));
+            Frames(5);
+            player.position = Vector3.zero;
+            spawns.Raise(new SpawnPointArgs(null, true));
+            Frames(5);
+            Assert.Equal((-1f, 3, new Vector3(10, 1, 0)), (Shader.GetGlobalFloat("_dissolveAmount"), states.Count, player.position));
         }
 
         [Fact]

@@ -64,6 +64,7 @@ public class ShieldRideTests : EngineTest
     public void ShieldDownSlidesAndSteersThenShieldUpInTheAirGlides()
     {
         Boards();
+        swapper.Walk();
         UnityEvent enter = new UnityEvent(), exit = new UnityEvent();
         enter.AddListener(swapper.Surf);
         exit.AddListener(swapper.Walk);

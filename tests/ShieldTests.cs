@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -52,11 +53,14 @@ namespace Traces.Tests
             var cutscene = Make<ShieldCutscene>(null, null, ("shield", body), ("shieldRings", rings));
             var blinker = new GameObject("blink");
             blinker.SetActive(false);
-            Make<BlinkShield>(null, blinker, ("unusedShield", cutscene.gameObject), ("blinkShieldInput", "2,5,3"));
+            Make<BlinkShield>(null, blinker, ("unusedShield", cutscene.gameObject), ("blinkShieldInput", "2.0,5,3"));
             Engine.Frame(0.25f);
             Assert.Equal(new[] { 0f, 0f, 0f }, Power(rends).Take(3));
 
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
             blinker.SetActive(true);
+            CultureInfo.CurrentCulture = culture;
             Engine.Frame(0.25f);
             Assert.Equal(new[] { 3f, 3f, 3f, 0f }, Power(rends));
             Engine.Frame(0.25f);

@@ -49,15 +49,18 @@ namespace Traces.Tests
         {
             ui();
             trigger<UIImageTrigger>(5, ("tutorialImageEvent", tutorial), ("image", TutorialUIManager.TutorialState.Sliding), ("saveScript", saver), ("showImage", UISaver.ImageSave.Sliding));
-            trigger<SubtitleTriggers>(10, ("subtitleEvent", subtitles), ("subtitle", TutorialUIManager.TutorialSubtitle.Sanctuary), ("timeShow", 1f), ("saveScript", saver), ("showSubtitle", UISaver.SubtitleSave.Sanctuary));
+            trigger<UIImageTrigger>(7, ("tutorialImageEvent", tutorial), ("image", TutorialUIManager.TutorialState.Sliding), ("saveScript", saver), ("showImage", UISaver.ImageSave.DeactivateSliding));
+            trigger<SubtitleTriggers>(10, ("player", player), ("subtitleEvent", subtitles), ("subtitle", TutorialUIManager.TutorialSubtitle.Sanctuary), ("timeShow", 1f), ("saveScript", saver), ("showSubtitle", UISaver.SubtitleSave.Sanctuary));
 
             enter(5);
             Assert.Equal((true, 0.05f, 0.001f), (shown("tilt"), Time.timeScale, Time.fixedDeltaTime));
-            Frames(95);
+            Frames(49);
+            enter(7);
+            Frames(45);
             Assert.Equal(0.05f, Time.timeScale);
             Frames(10);
             Assert.Equal((1f, 0.02f), (Time.timeScale, Time.fixedDeltaTime));
-            Assert.Equal(new[] { "SFX_Shrine_Enter", "SFX_Shrine_Exit" }, AkSoundEngine.Posted.Select(p => p.eventName));
+            Assert.Equal(new[] { "SFX_Shrine_Enter", "SFX_Shrine_Enter", "SFX_Shrine_Exit" }, AkSoundEngine.Posted.Select(p => p.eventName));
             Assert.True(shown("tilt"));
 
             enter(10);
@@ -110,6 +113,7 @@ namespace Traces.Tests
             (body.useGravity, body.mass) = (false, 2f);
             var ball = new GameObject("ball");
             ball.transform.SetParent(boulder.transform);
+            ball.transform.localRotation = Quaternion.Euler(0, 90, 0);
             ball.AddComponent<SphereCollider>().isTrigger = true;
             var push = Make<Pushable>(null, ball, ("buttonEvent", buttonEvent), ("force", 4f));
             player.transform.position = new Vector3(0, 0, 20);

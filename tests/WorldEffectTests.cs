@@ -86,6 +86,7 @@ namespace Traces.Tests
         public void GrassIsScaledGroundedOnTheFloorAndTintedThroughABlock()
         {
             Box("floor", "Untagged", new Vector3(0, -0.5f, 0), new Vector3(10, 1, 10)).layer = LayerMask.NameToLayer("Floor");
+            Box("rock", "Untagged", new Vector3(2, 1, 1), new Vector3(2, 1, 2));
             GrassInit grass(Vector3 at)
             {
                 var go = new GameObject("grass");
@@ -146,7 +147,7 @@ namespace Traces.Tests
             var noise = Make<NoiseTest>(null, image.gameObject, ("image", image));
             var storm = Box("storm", "Untagged", Vector3.zero, Vector3.one * 4);
             storm.GetComponent<BoxCollider>().isTrigger = true;
-            storm.transform.rotation = Quaternion.Euler(0, 90, 0);
+            storm.transform.SetParent(new GameObject("front") { transform = { rotation = Quaternion.Euler(0, 90, 0) } }.transform);
             Make<StormForce>(null, storm, ("forceMultiplier", 10f));
             var body = Box("player", "Player", Vector3.zero, Vector3.one).AddComponent<Rigidbody>();
             body.useGravity = false;

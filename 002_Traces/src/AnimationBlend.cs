@@ -55,7 +55,7 @@ public class AnimationBlend : MonoBehaviour
         }
         else
         {
-            Blend();
+            FollowAnimation();
         }
     }
 

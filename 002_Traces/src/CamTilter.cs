@@ -40,8 +40,8 @@ public class CamTilter : MonoBehaviour
     void Update()
     {
         currentYPlayer = playerTransform.position.y;
-        // 1/x^2 because we mulitply with frames, that is linear, but here we need quadratic, so ^2
-        currentAvg = (((amountOfFrames-1)*lastAvg) + (amountOfFrames * currentYPlayer))/(amountOfFrames*amountOfFrames);
+        // Running average over amountOfFrames: the last average keeps (n-1)/n of the weight.
+        currentAvg = (((amountOfFrames-1)*lastAvg) + currentYPlayer)/amountOfFrames;
         // Scaled by 100 so the cutoff range of 0.01 to 1 fits the small changes per frame.
         changeFromLastFrame = (lastAvg - currentAvg) * MULTTOUSABLESIZES;
 

@@ -50,7 +50,7 @@ public class GrassInit : MonoBehaviour
     transform.position += newPosition;
     
     // Align to the ground and randomize rotation
-    LayerMask mask = ~LayerMask.NameToLayer("Floor");
+    LayerMask mask = 1 << LayerMask.NameToLayer("Floor");
     QueryTriggerInteraction interaction = QueryTriggerInteraction.Ignore;
     RaycastHit hit;
     // The ray starts rayOffset above the grass and reaches rayRange down, so it finds ground from

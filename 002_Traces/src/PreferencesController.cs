@@ -69,9 +69,12 @@ public class PreferencesController : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		masterVolume = masterSlider.value;
-		SFXVolume = SFXSlider.value;
-		soundVolume = musicSlider.value;
+		if (musicSlider != null && SFXSlider != null && masterSlider != null)
+		{
+			masterVolume = masterSlider.value;
+			SFXVolume = SFXSlider.value;
+			soundVolume = musicSlider.value;
+		}
 
 		// Set up for tilt, which is separate because we have to use a SharedVariable, and it's baked into the game
 		// Remove all listeners from tilt slider in case of carried over from another scene. This also confines event listening

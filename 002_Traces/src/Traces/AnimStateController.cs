@@ -267,6 +267,7 @@ namespace Traces {
             animator.SetBool(slidingHash, false);
             animator.SetBool(walkingHash, false);
             animator.SetBool(fallingHash, false);
+            animator.SetBool(deadHash, false);
         }
 
         void ActivateState(int stateHash)

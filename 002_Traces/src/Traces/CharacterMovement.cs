@@ -100,14 +100,14 @@ namespace Traces {
 
         private void LateUpdate()
         {
-            // A tilt input rotates only once and is then consumed; a zero target keeps the tilt
-            // flag set, which blocks the joystick rotation until a nonzero tilt arrives.
+            // A tilt input rotates only once and is then consumed; a zero one is consumed without
+            // rotating, so the joystick rotation goes on from the next frame.
             if (receivedTiltRotation) {
                 if (rotationTarget != 0) {
                     Rotate();
-                    receivedTiltRotation = false;
                     rotationTarget = 0;
                 }
+                receivedTiltRotation = false;
             }
             else {
                 if (isWalking) {

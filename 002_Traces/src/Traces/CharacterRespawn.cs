@@ -58,6 +58,11 @@ namespace Traces
         {
             // Code wird nur ausgeführt wenn man echt gestorben ist, sonst wird nur der CurrentSpawnPoint gesetzt
             if (args.Respawn == true) {
+                // A death while fading back in turns the fade around from where it stands.
+                if (disolveChange) {
+                    disolveChange = false;
+                    t = 1 - t;
+                }
                 activateDisolve = true;
             }
             else {

@@ -52,6 +52,11 @@ namespace Traces {
                 {
                     EvaluateState(Input.ShieldUp);
                 }
+
+                else if(UnityEngine.Input.GetKeyDown(debugDieKey))
+                {
+                    EvaluateState(Input.Die);
+                }
             }
         }
 

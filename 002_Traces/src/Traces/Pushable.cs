@@ -25,9 +25,8 @@ namespace Traces
 			coll.radius = radius;
 
 			parentRigidbody = gameObject.GetComponentInParent<Rigidbody>();
-			// GetComponentInParent checks this object first, so this is this object's own
-			// Transform, and forward is its forward.
-			parentTransform = gameObject.GetComponentInParent<Transform>();
+			// The pushed body's own transform, so the push follows its forward, not the trigger's.
+			parentTransform = parentRigidbody.transform;
 		}
 
 		private void OnTriggerEnter(Collider other)

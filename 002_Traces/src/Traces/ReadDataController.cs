@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using Traces;
 using System;
+using System.Globalization;
 
 namespace Traces
 {
@@ -142,14 +143,14 @@ namespace Traces
             {
                 // Each entry is "x,rotY,z", so index 1 is the rotation and the height is dropped.
                 String[] locData = jsonLocationData[c.ToString()][("0")].ToString().Split(',');
-                bodyPartsPositionArray[c, 0] = new Vector3(float.Parse(locData[0]), 0f, float.Parse(locData[2]));
-                bodyPartsRotationArray[c, 0] = float.Parse(locData[1]);
+                bodyPartsPositionArray[c, 0] = new Vector3(float.Parse(locData[0], CultureInfo.InvariantCulture), 0f, float.Parse(locData[2], CultureInfo.InvariantCulture));
+                bodyPartsRotationArray[c, 0] = float.Parse(locData[1], CultureInfo.InvariantCulture);
 
                 for (int i = 1; i < bodyParts.Length + 1; i++)
                 {
                     locData = jsonLocationData[c.ToString()][i.ToString()].ToString().Split(',');
-                    bodyPartsPositionArray[c, i] = new Vector3(float.Parse(locData[0]), 0f, float.Parse(locData[2])); //only x and z used in my project
-                    bodyPartsRotationArray[c, i] = float.Parse(locData[1]);
+                    bodyPartsPositionArray[c, i] = new Vector3(float.Parse(locData[0], CultureInfo.InvariantCulture), 0f, float.Parse(locData[2], CultureInfo.InvariantCulture)); //only x and z used in my project
+                    bodyPartsRotationArray[c, i] = float.Parse(locData[1], CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -283,12 +284,12 @@ namespace Traces
             if (currentFrame < totalFrames - 1)
             {
                 JObject live = new JObject();
-                live.Add("0", this.transform.position.x.ToString() + "," + this.transform.rotation.eulerAngles.y.ToString() + "," + this.transform.position.z.ToString());
+                live.Add("0", this.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + this.transform.rotation.eulerAngles.y.ToString(CultureInfo.InvariantCulture) + "," + this.transform.position.z.ToString(CultureInfo.InvariantCulture));
 
                 foreach (GameObject bodyPart in bodyParts)
                 {
                     bodyPartCount++;
-                    live.Add(bodyPartCount.ToString(), bodyPart.transform.position.x.ToString() + "," + bodyPart.transform.rotation.eulerAngles.y.ToString() + "," + bodyPart.transform.position.z.ToString());
+                    live.Add(bodyPartCount.ToString(), bodyPart.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + bodyPart.transform.rotation.eulerAngles.y.ToString(CultureInfo.InvariantCulture) + "," + bodyPart.transform.position.z.ToString(CultureInfo.InvariantCulture));
                 }
                 positions.Add(currentFrame.ToString(), live);
             }

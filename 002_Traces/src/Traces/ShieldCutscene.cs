@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace Traces
@@ -74,10 +75,10 @@ namespace Traces
             if(!string.IsNullOrEmpty(speedPowerNumber))
             {
                 string[] processString = speedPowerNumber.Split(',');
-                // Parsing follows the current culture, so a comma decimal would split wrongly.
-                blinkSpeed = float.Parse(processString[0]);
-                blinkPower= float.Parse(processString[1]);
-                numberOfBlinks = float.Parse(processString[2]);
+                // Decimals take a point whatever the device's culture, as the comma splits.
+                blinkSpeed = float.Parse(processString[0], CultureInfo.InvariantCulture);
+                blinkPower= float.Parse(processString[1], CultureInfo.InvariantCulture);
+                numberOfBlinks = float.Parse(processString[2], CultureInfo.InvariantCulture);
             }
         }
     }

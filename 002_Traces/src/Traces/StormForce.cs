@@ -16,7 +16,7 @@ namespace Traces
 
         private void Start()
         {
-            parentTrans = GetComponentInParent<Transform>();
+            parentTrans = transform.parent;
         }
         private void Update()
         {

@@ -24,13 +24,13 @@ namespace Traces
         private SaveSystem.UISaver.SubtitleSave showSubtitle;
 
         /// <summary>
-        /// Any collider entering triggers this; the player field is not compared.
+        /// Only the player entering triggers this.
         /// </summary>
         private void OnTriggerEnter(Collider other)
         {
             // The save flag is set right after raising, so the subtitle shows once, even across
             // re-entries.
-            if (!saveScript.getSubtitle(showSubtitle))
+            if (other.gameObject == player && !saveScript.getSubtitle(showSubtitle))
             {
                 subtitleEvent.Raise(new TutorialSubtitleArgs(subtitle, timeShow));
                 saveScript.setSubtitleTrue(showSubtitle);

@@ -16,8 +16,7 @@ namespace Traces
 
         public void Surf()
         {
-            // Components are fetched lazily here, so Walk before the first Surf finds them
-            // unassigned.
+            // Components are fetched lazily here and in Walk, whichever comes first.
             if (!surfController) surfController = GetComponent<SurfController>();
             if (!slideController) slideController = GetComponent<SlideController>();
 
@@ -45,6 +44,9 @@ namespace Traces
 
         public void Walk()
         {
+            if (!surfController) surfController = GetComponent<SurfController>();
+            if (!slideController) slideController = GetComponent<SlideController>();
+
             if (isSurfingUnlocked)
             {
                 surfController.enabled = false;

@@ -40,6 +40,7 @@ namespace Traces
         private float accelerationInput;
         private RaycastHit hit;
         private Collider collider;
+        private PhysicMaterial originalMaterial;
 
         public bool isSurfingUnlocked = false;
 
@@ -59,8 +60,8 @@ namespace Traces
             isSurfing = true;
             shieldMesh.SetActive(true);
 
-            // Assigning null on disable returns the collider to the default material rather than
-            // whatever it held before enabling.
+            // The collider's own material is kept and given back on disable.
+            originalMaterial = collider.material;
             collider.material = surfPhysicMaterial;
         }
 
@@ -70,7 +71,7 @@ namespace Traces
             isSurfing = false;
             shieldMesh.SetActive(false);
 
-            collider.material = null;
+            collider.material = originalMaterial;
         }
 
         private void Update()

@@ -25,8 +25,8 @@ namespace Traces
         startMousePosition = Input.mousePosition;
       }
 
-      // Screen.width * 1.0 accepts a swipe starting anywhere left of the right edge.
-      if(Input.GetMouseButtonUp(0) && startMousePosition.x < Screen.width * 1.0f)
+      // Only a swipe starting on the left half counts; the right half is TapInput's.
+      if(Input.GetMouseButtonUp(0) && startMousePosition.x < Screen.width * 0.5f)
       {
         hasNewSwipe = true;
         // Only the press and release points count. The path in between is ignored.

@@ -27,6 +27,11 @@ namespace Traces
         /// True by default, so triggers that are not gliding tutorials always pass this check.
         /// </summary>
         private bool glidingState = true;
+        /// <summary>
+        /// Shared by every trigger and taken only while time is not already slowed, so a trigger
+        /// entered during another's slow motion does not bring the slowed scale back.
+        /// </summary>
+        private static float originalTimeScale = 1f;
         // Start is called before the first frame update
         void Start()
         {
@@ -39,7 +44,7 @@ namespace Traces
         IEnumerator SlowForSeconds(float pauseDuration)
         {
             AkSoundEngine.PostEvent("SFX_Shrine_Enter", gameObject);
-            var originalTimeScale = Time.timeScale;
+            if (Time.timeScale != 0.05f) originalTimeScale = Time.timeScale;
             Time.timeScale = 0.05f;
             // The physics step shrinks with the time scale: 0.02*0.05 = 0.001.
             Time.fixedDeltaTime = 0.02f * Time.timeScale;

@@ -26,6 +26,7 @@ namespace Traces.SaveSystem
 		[SerializeField]private bool sanctuary;
 		[SerializeField]private bool fairyCircles;
 		[SerializeField]private bool fairyCircleBoost;
+		[SerializeField]private bool ruinRepair;
 
 		[SerializeField]private bool walk;
 		[SerializeField]private bool slideActivate;
@@ -40,7 +41,6 @@ namespace Traces.SaveSystem
 		{
 			switch (subtitle)
 			{
-				// RuinRepair has no case, so setting it does nothing.
 				case SubtitleSave.ShieldPickup:
 					shieldPickup = true;
 					break;
@@ -59,12 +59,14 @@ namespace Traces.SaveSystem
 				case SubtitleSave.FairyCircleBoost:
 					fairyCircleBoost = true;
 					break;
+				case SubtitleSave.RuinRepair:
+					ruinRepair = true;
+					break;
 			}
 		}
 
 		public bool getSubtitle(SubtitleSave subtitle)
 		{
-			// Enum values without a case, such as RuinRepair, read as false.
 			bool getSub = false;
 			switch (subtitle)
 			{
@@ -85,6 +87,9 @@ namespace Traces.SaveSystem
 					break;
 				case SubtitleSave.FairyCircleBoost:
 					getSub = fairyCircleBoost;
+					break;
+				case SubtitleSave.RuinRepair:
+					getSub = ruinRepair;
 					break;
 			}
 			return getSub;
