@@ -54,6 +54,8 @@ namespace UnityEngine.Rendering.PostProcessing
         /// <summary>Set by the host before Init, as the stack does.</summary>
         public T settings { get; set; }
         public virtual void Init() { }
+        /// <summary>Called by the stack when the renderer is dropped, as on a profile change.</summary>
+        public virtual void Release() { }
         public abstract void Render(PostProcessRenderContext context);
     }
 

@@ -50,14 +50,18 @@ namespace Traces.Tests
         [Fact]
         public void QuittingSavesTheCurrentState()
         {
-            var (menu, box, _) = BuildBox(Event());
+            var save = Event();
+            var (menu, box, _) = BuildBox(save);
             box.localPosition = new Vector3(5, 0, 0);
             Engine.Quit();
             box.localPosition = Vector3.zero;
+            var crate = Make<Rigidbody>("Crate");
+            crate.velocity = Vector3.up;
+            Make<RigidbodySaver>("CrateSaver", null, ("listened", save), ("prefix", "crate"), ("target", crate));
 
             menu.Load();
 
-            Assert.Equal(new Vector3(5, 0, 0), box.localPosition);
+            Assert.Equal((new Vector3(5, 0, 0), Vector3.up), (box.localPosition, crate.velocity));
         }
 
         [Fact]
@@ -211,6 +215,16 @@ namespace Traces.Tests
 
             Assert.Equal(saved, state());
             Assert.All(fresh.Split('|').Zip(saved.Split('|')), part => Assert.NotEqual(part.First, part.Second));
+
+            // A save without the level's keys, as one taken before its savers were added, leaves it fresh.
+            Engine.Reset();
+            BuildBox(Event()).Item1.Save();
+            Engine.Reset();
+            save = Event();
+            Engine.SceneBuilders["Level"] = () => { (_, state) = Level(save, Tracker(), Tracker()); new GameObject("Ground", typeof(BoxCollider)).transform.position = new Vector3(0, -2, 0); };
+            Make<LoadingScreen>(null, Go("Loading", false), ("saveEvent", save)).LoadSceneWithSave("Level");
+            Frames(4);
+            Assert.Equal(fresh, state());
         }
 
         [Fact]

@@ -18,8 +18,11 @@ namespace Traces.SaveSystem
     protected override void OnAfterDeserialize()
     {
       // Runs after JsonUtility has overwritten targetID, so this lookup uses the saved name, not
-      // the current one.
-      target = GameObject.Find(targetID).GetComponent<Rigidbody>();
+      // the current one. A save without this key, or naming an object no longer in the scene,
+      // leaves the body as it is.
+      GameObject saved = GameObject.Find(targetID);
+      if (saved == null) return;
+      target = saved.GetComponent<Rigidbody>();
       
       target.velocity = velocity;
       target.angularVelocity = angularVelocity;

@@ -352,7 +352,7 @@ namespace Traces
 
                     // If every frame is taken, lowestInt stays 1000000 and a second such add would
                     // throw on the duplicate key.
-                    sortingFrameDictionary.Add(lowestInt.ToString(), b.ToString() + "," + lowestVal.ToString());
+                    sortingFrameDictionary.Add(lowestInt.ToString(), b.ToString() + "," + lowestVal.ToString(CultureInfo.InvariantCulture));
 
                 }
 

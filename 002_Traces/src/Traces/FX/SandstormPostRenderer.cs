@@ -38,6 +38,12 @@ namespace Traces.FX
             noise.Apply();
         }
 
+        public override void Release()
+        {
+            // The noise texture made in Init goes with the renderer.
+            Object.Destroy(noise);
+        }
+
         public override void Render(PostProcessRenderContext context)
         {
             if(settings.Intensity > 0f)

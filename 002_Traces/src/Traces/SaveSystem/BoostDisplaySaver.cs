@@ -19,7 +19,10 @@ namespace Traces.SaveSystem
 
 		protected override void OnAfterDeserialize()
 		{
-			displayHolder = GameObject.Find(holderID).GetComponent<BoostDisplayHolder>();
+			GameObject saved = GameObject.Find(holderID);
+			// A save without this key, or naming an object no longer in the scene, leaves it as it is.
+			if (saved == null) return;
+			displayHolder = saved.GetComponent<BoostDisplayHolder>();
 			boostDisplay = displayHolder.boostDisplay;
 			objectPool = displayHolder.objectPool;
 			boostDisplay.SetBoostsUnlocked(boostUnlocked);

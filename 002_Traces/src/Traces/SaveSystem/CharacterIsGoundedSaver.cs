@@ -20,7 +20,10 @@ namespace Traces.SaveSystem
 		protected override void OnAfterDeserialize()
 		{
 			// Lookup is by name, so a renamed or duplicated object breaks restoring.
-			cig = GameObject.Find(cigID).GetComponent<CharacterIsGrounded>();
+			GameObject saved = GameObject.Find(cigID);
+			// A save without this key, or naming an object no longer in the scene, leaves it as it is.
+			if (saved == null) return;
+			cig = saved.GetComponent<CharacterIsGrounded>();
 			cig.SetPosition(pos);
 			cig.SetFloats(floats);
 			cig.isGrounded = isGrounded;

@@ -22,7 +22,10 @@ namespace Traces.SaveSystem
 		{
 			// The component is found again by GameObject name, so that name must stay unique in
 			// the scene.
-			cm = GameObject.Find(cmID).GetComponent<CharacterMovement>();
+			GameObject saved = GameObject.Find(cmID);
+			// A save without this key, or naming an object no longer in the scene, leaves it as it is.
+			if (saved == null) return;
+			cm = saved.GetComponent<CharacterMovement>();
 			cm.SetFloats(floats);
 			cm.SetMoveDirection(moveDirection);
 			cm.SetDesiredRotation(desiredRotation);

@@ -17,8 +17,11 @@ namespace Traces.SaveSystem
 
 		protected override void OnAfterDeserialize()
 		{
-			// Found by GameObject name, so renaming the object breaks loading old saves.
-			csm = GameObject.Find(csmID).GetComponent<CharacterStateManager>();
+			// Found by GameObject name, so after a rename old saves do not restore it.
+			GameObject saved = GameObject.Find(csmID);
+			// A save without this key, or naming an object no longer in the scene, leaves it as it is.
+			if (saved == null) return;
+			csm = saved.GetComponent<CharacterStateManager>();
 			csm.setBoolState(saveBoolState);
 			csm.setCharacterState(cs);
 		}

@@ -16,7 +16,10 @@ namespace Traces.SaveSystem
 		protected override void OnAfterDeserialize()
 		{
 			// GameObject.Find returns the first match only, so the name must be unique.
-			energyObject = GameObject.Find(energyObjectID);
+			GameObject saved = GameObject.Find(energyObjectID);
+			// A save without this key, or naming an object no longer in the scene, leaves it as it is.
+			if (saved == null) return;
+			energyObject = saved;
 			energyObject.GetComponent<EnergyRequiredDisplay>().SetEnergy(energy);
 		}
 

@@ -17,11 +17,14 @@ namespace Traces.SaveSystem
 
 		protected override void OnAfterDeserialize()
 		{
-			pickupHolder = GameObject.Find(pickupHolderID).GetComponent<PickupHolder>();
+			GameObject saved = GameObject.Find(pickupHolderID);
+			// A save without this key, or naming an object no longer in the scene, leaves it as it is.
+			if (saved == null) return;
+			pickupHolder = saved.GetComponent<PickupHolder>();
 			pickUps = pickupHolder.pickups;
-			// Restoring indexes active by position, so the pickup list must keep its order and
-			// length between save and load.
-			for(int i = 0; i < pickUps.Count; i++)
+			// Restoring indexes active by position, so the pickup list must keep its order between
+			// save and load; pickups past the saved flags keep their scene state.
+			for(int i = 0; i < pickUps.Count && i < active.Count; i++)
 			{
 				pickUps[i].SetActive(active[i]);
 			}

@@ -24,7 +24,8 @@ namespace Traces.SaveSystem
 			// The tracker is emptied first so replaying the saved pickups does not add to parts it
 			// already holds.
 			ruinTracker.Reset();//clear whatever level progress tracker has
-			for (int i = 0; i < ruinStates.Count; i++)
+			// States past the saved flags, as after an older save, keep their scene state.
+			for (int i = 0; i < ruinStates.Count && i < active.Count; i++)
 			{
 				ruinStates[i].SetActive(active[i]);//activate the states according to the saved values
 			}

@@ -22,15 +22,18 @@ namespace Traces.SaveSystem
 
 		protected override void OnAfterDeserialize()
 		{
-			sanctuaryHolder = GameObject.Find(sanctuaryHolderID).GetComponent<SanctuaryHolder>();
+			GameObject saved = GameObject.Find(sanctuaryHolderID);
+			// A save without this key, or naming an object no longer in the scene, leaves it as it is.
+			if (saved == null) return;
+			sanctuaryHolder = saved.GetComponent<SanctuaryHolder>();
 			sanctuaryTracker = sanctuaryHolder.sanctuaryTracker;
 			sanctuaryStates = sanctuaryHolder.sanctuaryStates;
 
 			Debug.Log("Actives: " + active.Count + "\nSanct: " + sanctuaryStates.Count);
 
-			// Flags apply by position, so the state list must match its length and order at save
-			// time.
-			for (int i = 0; i < sanctuaryStates.Count; i++)
+			// Flags apply by position, in the order at save time; states past the saved flags, as
+			// after an older save, keep their scene state.
+			for (int i = 0; i < sanctuaryStates.Count && i < active.Count; i++)
 			{
 				sanctuaryStates[i].SetActive(active[i]);
 			}

@@ -19,7 +19,10 @@ namespace Traces.SaveSystem
 
 		protected override void OnAfterDeserialize()
 		{
-			shieldPlace = GameObject.Find(shieldID).GetComponent<AnimStateController>();
+			GameObject saved = GameObject.Find(shieldID);
+			// A save without this key, or naming an object no longer in the scene, leaves it as it is.
+			if (saved == null) return;
+			shieldPlace = saved.GetComponent<AnimStateController>();
 			Debug.Log(shieldID);
 			shield = shieldPlace.shieldMesh.gameObject;
 			Debug.Log(shield);

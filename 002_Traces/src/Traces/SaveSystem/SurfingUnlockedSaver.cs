@@ -24,7 +24,10 @@ namespace Traces.SaveSystem
 
 		protected override void OnAfterDeserialize()
 		{
-			sss = GameObject.Find(sssID).GetComponent<SurfSlideSwapper>();
+			GameObject saved = GameObject.Find(sssID);
+			// A save without this key, or naming an object no longer in the scene, leaves it as it is.
+			if (saved == null) return;
+			sss = saved.GetComponent<SurfSlideSwapper>();
 			sss.ToggleUnlockSurfing(surfing);
 			sss.SetIsSurfing(isSurfing);
 			// Surf is only called when the player was surfing at save time, after the unlock is
