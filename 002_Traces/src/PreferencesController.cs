@@ -69,13 +69,6 @@ public class PreferencesController : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		if (musicSlider != null && SFXSlider != null && masterSlider != null)
-		{
-			masterVolume = masterSlider.value;
-			SFXVolume = SFXSlider.value;
-			soundVolume = musicSlider.value;
-		}
-
 		// Set up for tilt, which is separate because we have to use a SharedVariable, and it's baked into the game
 		// Remove all listeners from tilt slider in case of carried over from another scene. This also confines event listening
 		// to just within one scene, mitigating bugs from being able to affect deactivated game objects
@@ -94,6 +87,9 @@ public class PreferencesController : MonoBehaviour
 		// check.
 		if (musicSlider != null && SFXSlider != null && masterSlider != null)
 		{
+			masterVolume = masterSlider.value;
+			SFXVolume = SFXSlider.value;
+			soundVolume = musicSlider.value;
 			masterSlider.GetComponent<Slider>().value = PlayerPrefs.GetFloat(masterPref);
 			SFXSlider.GetComponent<Slider>().value = PlayerPrefs.GetFloat(sfxPref);
 			musicSlider.GetComponent<Slider>().value = PlayerPrefs.GetFloat(musicPref);
