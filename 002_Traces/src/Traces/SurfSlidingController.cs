@@ -28,7 +28,6 @@ namespace Traces
 
         private Vector3 slopeForceDirection;
 
-        private float input;
         private Rigidbody surfRigidbody;
         private bool isGrounded;
         public float forwardAngle;
