@@ -28,7 +28,7 @@ namespace Traces.FX
 
             stormShader = Shader.Find("Hidden/Traces/SandstormShader");
 
-            float ratio = ((float)Screen.width / (float)Screen.height);
+            float ratio = ((float)Screen.width / Screen.height);
             // For example, a 1920x1080 screen gives a width of 227 (128 * 1.777, truncated) by
             // 128.
             resolution = new Vector2Int((int)(yResolution * ratio), yResolution);
@@ -90,13 +90,11 @@ namespace Traces.FX
 
             while (i < octaves)
             {
-                float frequency2 = baseFrequency * frequency;
-                float x = position.x * frequency2;
-                float y = position.y * frequency2;
+                float octaveFrequency = baseFrequency * frequency;
+                float x = position.x * octaveFrequency;
+                float y = position.y * octaveFrequency;
 
-                float temp = Mathf.PerlinNoise(x, y) * amp;
-
-                retVal += temp;
+                retVal += Mathf.PerlinNoise(x, y) * amp;
                 i++;
                 frequency *= 2;
                 amp /= 2;
