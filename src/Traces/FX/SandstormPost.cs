@@ -24,10 +24,10 @@ namespace Traces.FX
         /// </summary>
         [Range(0f, 1f)]
         public FloatParameter Intensity = new FloatParameter { value = 1f };
-        public ColorParameter HazeColor = new ColorParameter { value = new UnityEngine.Color(1, 1, 1, 1) };
-        public ColorParameter Color1 = new ColorParameter { value = new UnityEngine.Color(1, 1, 1, 1) };
-        public ColorParameter SandColor1 = new ColorParameter { value = new UnityEngine.Color(1, 1, 1, 1) };
-        public ColorParameter SandColor2 = new ColorParameter { value = new UnityEngine.Color(1, 1, 1, 1) };
+        public ColorParameter HazeColor = new ColorParameter { value = UnityEngine.Color.white };
+        public ColorParameter Color1 = new ColorParameter { value = UnityEngine.Color.white };
+        public ColorParameter SandColor1 = new ColorParameter { value = UnityEngine.Color.white };
+        public ColorParameter SandColor2 = new ColorParameter { value = UnityEngine.Color.white };
         /// <summary>
         /// Exponent applied to the red and green noise layers when the noise is regenerated each
         /// frame.
