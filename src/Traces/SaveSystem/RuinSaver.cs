@@ -44,9 +44,9 @@ namespace Traces.SaveSystem
 			}
 			// A fresh list is built each save so ids from an earlier save never linger.
 			IDfromTracker = new List<int>();
-			foreach(int i in ruinTracker.GetPickedUpList())
+			foreach(int id in ruinTracker.GetPickedUpList())
 			{
-				IDfromTracker.Add(i);//save which ones are picked up from tracker
+				IDfromTracker.Add(id);//save which ones are picked up from tracker
 			}
 		}
 

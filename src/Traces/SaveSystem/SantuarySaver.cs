@@ -58,9 +58,9 @@ namespace Traces.SaveSystem
 			}
 			// A new list each save so only the current ids are written.
 			IDfromTracker = new List<int>();
-			foreach (int i in sanctuaryTracker.GetPickedUpList())
+			foreach (int id in sanctuaryTracker.GetPickedUpList())
 			{
-				IDfromTracker.Add(i);//save which ones are picked up from tracker
+				IDfromTracker.Add(id);//save which ones are picked up from tracker
 			}
 		}
 

@@ -37,9 +37,9 @@ namespace Traces.SaveSystem
     /// </summary>
     public void ApplyProperty(string propertyName, object target)
     {
-      var json = savedData.Where(property => property.Name == propertyName).FirstOrDefault();
-      if (json != null)
-        JsonUtility.FromJsonOverwrite(json.Values, target);
+      var savedProperty = savedData.Where(property => property.Name == propertyName).FirstOrDefault();
+      if (savedProperty != null)
+        JsonUtility.FromJsonOverwrite(savedProperty.Values, target);
     }
 
     /// <summary>
