@@ -113,7 +113,6 @@ namespace Traces
 			timer = 0f;
 			targetLocation = panLocation;
 
-			float speed = cameraSpeed;
 			float distance = Vector3.Distance(mainCamera.transform.position, targetLocation.position);
 
 			startPosition = mainCamera.transform.position;
@@ -121,7 +120,7 @@ namespace Traces
 			originalOrthographicSize = mainCamera.orthographicSize;
 
 			// A zero cameraSpeed gives an infinite moveTime and the camera never moves.
-			moveTime = distance / speed;
+			moveTime = distance / cameraSpeed;
 
 			//This is for back off amount if the camera is far off the position and need to zoom out to fit it.
 			float angularDistance = Quaternion.Angle(startRotation, targetLocation.rotation);
