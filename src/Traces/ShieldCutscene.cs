@@ -74,11 +74,11 @@ namespace Traces
             // Expects "speed,power,count", such as "2,5,3"; empty text keeps the inspector values.
             if(!string.IsNullOrEmpty(speedPowerNumber))
             {
-                string[] processString = speedPowerNumber.Split(',');
+                string[] parts = speedPowerNumber.Split(',');
                 // Decimals take a point whatever the device's culture, as the comma splits.
-                blinkSpeed = float.Parse(processString[0], CultureInfo.InvariantCulture);
-                blinkPower= float.Parse(processString[1], CultureInfo.InvariantCulture);
-                numberOfBlinks = float.Parse(processString[2], CultureInfo.InvariantCulture);
+                blinkSpeed = float.Parse(parts[0], CultureInfo.InvariantCulture);
+                blinkPower= float.Parse(parts[1], CultureInfo.InvariantCulture);
+                numberOfBlinks = float.Parse(parts[2], CultureInfo.InvariantCulture);
             }
         }
     }
