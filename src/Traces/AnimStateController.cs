@@ -296,8 +296,8 @@ namespace Traces {
         {
             // Damped spring using the class fields; the parameters passed in are not used. Force =
             // -k*offset - v*damping, then semi-implicit Euler.
-            float newAcceleration = -this.springForce * (springPosition - springFollowPoint.position.y) - springVelocity * dampening;
-            springAcceleration = newAcceleration / mass;
+            float force = -this.springForce * (springPosition - springFollowPoint.position.y) - springVelocity * dampening;
+            springAcceleration = force / mass;
             springVelocity += springAcceleration * Time.deltaTime;
             springPosition += springVelocity * Time.deltaTime;
             return springPosition;

@@ -203,8 +203,8 @@ namespace Traces {
             }
 
             // Code zum Dämpfen der Velocity falls Richtungsänderung um mehr als 45 Grad
-            float dotProduct = Mathf.DeltaAngle(desiredRotation.eulerAngles.y, transform.rotation.eulerAngles.y);
-            if (dotProduct < 45 && dotProduct > -45) {
+            float angleDifference = Mathf.DeltaAngle(desiredRotation.eulerAngles.y, transform.rotation.eulerAngles.y);
+            if (angleDifference < 45 && angleDifference > -45) {
                 // Turns of 45 degrees or more decay four times faster, so speed drops before a
                 // sharp change of direction.
                 velocityDecaySpeed = 1f * moveDistance;
@@ -240,10 +240,10 @@ namespace Traces {
 
         public List<float> GetFloats()
         {
-            List<float> list = new List<float>();
-            list.Add(timeSinceMoveStart);
-            list.Add(timeSinceRotationStart);
-            return list;
+            List<float> floats = new List<float>();
+            floats.Add(timeSinceMoveStart);
+            floats.Add(timeSinceRotationStart);
+            return floats;
         }
 
         public Vector3 GetMoveDirection()

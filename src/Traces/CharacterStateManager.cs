@@ -96,10 +96,10 @@ namespace Traces {
                 {
                     // Falling() is treated as the condition for gliding: gliding starts only while
                     // airborne.
-                    bool grounded = groundRayComponent.Falling();
+                    bool airborne = groundRayComponent.Falling();
 
                     // Debug mode skips both the airborne check and the state check.
-                    if((debugMode && glidingUnlocked) || (grounded && glidingUnlocked && 
+                    if((debugMode && glidingUnlocked) || (airborne && glidingUnlocked && 
                     (currentState == CharacterState.Surfing || currentState == CharacterState.Falling || currentState == CharacterState.Wrecking)))
                     {
                         currentState = CharacterState.Gliding;
