@@ -81,7 +81,7 @@ namespace Traces
 
             // The shield reward is keyed to the director's object name, so renaming it in the
             // scene breaks this.
-            if (cutScenes[currentCutscene].name.ToString().Equals("Cutscene_Shield")) {
+            if (cutScenes[currentCutscene].name.Equals("Cutscene_Shield")) {
                 shieldEvent.Raise();
                 tutorialEvent.Raise(new TutorialEventArgs(TutorialUIManager.TutorialState.ActivateSliding));
             }
@@ -92,8 +92,8 @@ namespace Traces
             if (args.placement != null) {
                 // The player is stopped before teleporting so no leftover momentum carries into
                 // the cutscene position.
-                playerRigidbody.angularVelocity = new Vector3(0, 0, 0);
-                playerRigidbody.velocity = new Vector3(0, 0, 0);
+                playerRigidbody.angularVelocity = Vector3.zero;
+                playerRigidbody.velocity = Vector3.zero;
                 playerRigidbody.position = args.placement.position;
             }
             characterMovement.enabled = false;
@@ -119,7 +119,7 @@ namespace Traces
                 tutorialEvent.Raise(new TutorialEventArgs(TutorialUIManager.TutorialState.Walk));
             }
 
-            if (cutscene.name.ToString().Equals("Cutscene_Shield")) {
+            if (cutscene.name.Equals("Cutscene_Shield")) {
                 shieldEvent.Raise();
                 tutorialEvent.Raise(new TutorialEventArgs(TutorialUIManager.TutorialState.ActivateSliding));
             }
