@@ -96,7 +96,7 @@ namespace Traces
                     animState.SetSurfSteering(accelerationInput);
 
                     Rotate();
-                    GetGroundedState();
+                    ComputeSurface();
                     if (isGrounded)
                     {
                         if (dustTrail && !dustTrail.isPlaying) dustTrail.Play();
@@ -120,7 +120,7 @@ namespace Traces
                     animState.SetSurfSteering(accelerationInput);
 
                     Rotate();
-                    GetGroundedState();
+                    ComputeSurface();
                     if (isGrounded)
                     {
                         if (dustTrail && !dustTrail.isPlaying) dustTrail.Play();
@@ -141,7 +141,7 @@ namespace Traces
             surfRigidbody.MoveRotation(surfRigidbody.rotation * angleRot);
         }
 
-        private void GetGroundedState()
+        private void ComputeSurface()
         {
             hit = characterGroundedState.GetRayHit();
             if (isGrounded)

@@ -49,12 +49,12 @@ namespace Traces
         direction = new Vector3(lastSwipeDelta.x, 0, lastSwipeDelta.y);
 
         // Swipe length is measured against half the screen height.
-        float halfScreenWidth = Screen.height / 2.0f;
-        float inputSqrMagnitude = lastSwipeDelta.magnitude / halfScreenWidth;
+        float halfScreenHeight = Screen.height / 2.0f;
+        float relativeSwipeLength = lastSwipeDelta.magnitude / halfScreenHeight;
         // Longer swipes give less magnitude. For example, height 1000 and a 250 swipe give 0.5;
         // with multiplier 2 that becomes 1.0. Swipes of half the height or more floor at 0.2 × 2 =
         // 0.4.
-        magnitude = 1 - (inputSqrMagnitude > 1? 1 : inputSqrMagnitude);
+        magnitude = 1 - (relativeSwipeLength > 1? 1 : relativeSwipeLength);
         magnitude = Mathf.Clamp(magnitude, 0.2f, 1) * inputDistanceMultiplier;
       }
 
