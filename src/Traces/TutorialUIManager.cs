@@ -172,9 +172,9 @@ namespace Traces
         /// <summary>
         /// True enables tutorials; false freezes their timers.
         /// </summary>
-        public void ToggleTutorial(bool tutorialsAreForPussies)
+        public void ToggleTutorial(bool active)
         {
-            tutorialActive = tutorialsAreForPussies;
+            tutorialActive = active;
         }
 
         public void Test()
