@@ -115,7 +115,7 @@ namespace Traces
 
         private void ResetPivotRotation()
         {
-            meshPivot.localRotation = Quaternion.Euler(0f, 0f, 0f);
+            meshPivot.localRotation = Quaternion.identity;
         }
 
         private void Update()
