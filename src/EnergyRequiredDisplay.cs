@@ -147,7 +147,7 @@ public class EnergyRequiredDisplay : EventListener<RequiredEnergyArgs>
             acquiredEnergyRing3.fillAmount = (energyAcquired >= 10 ? 1f : (energyAcquired - 4) * 0.1667f);
             // Ring 4 shows the share of the total above 10: 15 energy gives 5/15 ≈ 0.33. The > 10
             // test also keeps the divisor non-zero.
-            acquiredEnergyRing4.fillAmount = energyAcquired > 10 ? (float)(energyAcquired - 10) / (float)energyAcquired : 0f;
+            acquiredEnergyRing4.fillAmount = energyAcquired > 10 ? (float)(energyAcquired - 10) / energyAcquired : 0f;
             
             recuiredEnergyRing1.fillAmount = energyRequired >= 1 ? 1f : 0f;
             recuiredEnergyRing2.fillAmount = (energyRequired >= 4 ? 1f : (energyRequired - 1) * 0.3333f);

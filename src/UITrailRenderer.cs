@@ -128,7 +128,7 @@ public class UITrailRenderer : MonoBehaviour
             trailImage[i] = spawnedTrail;
             // Segment i samples trailShape at i/count. With 5 segments that is 0, 0.2 … 0.8; the
             // curve's value at 1 is never used.
-            spawnedTrail.transform.localScale *= trailShape.Evaluate((float)i / (float)trailSegmentAmount);
+            spawnedTrail.transform.localScale *= trailShape.Evaluate((float)i / trailSegmentAmount);
             originalScale[i] = spawnedTrail.transform.localScale;
             trailTransform[i] = spawnedTrail.transform;
             // worldPositionStays is false so the local scale just set is kept.
