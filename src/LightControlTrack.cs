@@ -29,9 +29,7 @@ public class LightControlClip : PlayableAsset, ITimelineClipAsset
     {
         // ScriptPlayable.Create clones the template, so runtime changes do not alter the clip
         // asset.
-        var playable = ScriptPlayable<LightControlBehaviour>.Create(graph, template);
-        
-        return playable;
+        return ScriptPlayable<LightControlBehaviour>.Create(graph, template);
     }
 
     

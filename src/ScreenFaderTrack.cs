@@ -27,8 +27,7 @@ public class ScreenFaderClip : PlayableAsset, ITimelineClipAsset
     public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
     {
         // Cloned from the template per playable, so the clip asset stays unchanged.
-        var playable = ScriptPlayable<ScreenFaderBehaviour>.Create(graph, template);
-        return playable;
+        return ScriptPlayable<ScreenFaderBehaviour>.Create(graph, template);
     }
 
     
