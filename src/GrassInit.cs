@@ -34,9 +34,9 @@ public class GrassInit : MonoBehaviour
     // Cubing a 0..1 value skews sizes toward the small end, so most grass stays near the minimum
     // and only a few reach the maximum.
     randomX = randomX * randomX * randomX;
-    // Maps 0..1 onto 3..8, the same span as minGrassScale and maxGrassScale. For example, 0.5
+    // Maps 0..1 onto minGrassScale..maxGrassScale (3..8). For example, 0.5
     // cubed is 0.125, which gives a scale of 3.625.
-    randomX = (randomX * 5) + 3;
+    randomX = (randomX * (maxGrassScale - minGrassScale)) + minGrassScale;
     transform.localScale = new Vector3(randomX, randomX, randomX); 
     
     // Randomize the position of the grass
