@@ -45,7 +45,6 @@ namespace Traces
         private void FixedUpdate()
         {
             var turnSpeed = this.turnSpeed.Value;
-            float turnForceX = moveAmount.x * Time.fixedDeltaTime * turnSpeed;
             // Sideways force scales with input, turn speed and the fixed step.
             var turnForce = new Vector3(moveAmount.x * turnSpeed * Time.fixedDeltaTime, 0, 0);
             rigidbody.AddForce(turnForce);

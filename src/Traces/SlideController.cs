@@ -120,7 +120,7 @@ namespace Traces
 
         private void ResetPivotRotation()
         {
-            meshPivot.localRotation = Quaternion.Euler(0f, 0f, 0f);
+            meshPivot.localRotation = Quaternion.identity;
         }
 
         private void Update()
@@ -187,11 +187,6 @@ namespace Traces
             hit = characterGroundedState.GetRayHit();
             if (isGrounded)
             {
-                Quaternion turn = Quaternion.Euler(new Vector3(0, turnSpeed, 0) * Time.deltaTime * accelerationInput);
-
-                Quaternion nrot = Quaternion.Lerp(slideRigidbody.rotation, Quaternion.LookRotation(Vector3.Cross(transform.right, hit.normal)),
-                                            Time.fixedDeltaTime * slopeAlignRotationSpeed);
-
                 // This is the facing direction laid along the surface, perpendicular to both the
                 // normal and right. On flat ground it equals forward.
                 slopeForceDirection = -Vector3.Cross(hit.normal, transform.right);

@@ -188,11 +188,6 @@ namespace Traces
             hit = characterGroundedState.GetRayHit();
             if (isGrounded)
             {
-                Quaternion turn = Quaternion.Euler(new Vector3(0, turnSpeed, 0) * Time.deltaTime * accelerationInput);
-
-                Quaternion nrot = Quaternion.Lerp(surfRigidbody.rotation, Quaternion.LookRotation(Vector3.Cross(transform.right, hit.normal)),
-                                            Time.fixedDeltaTime * slopeAlignRotationSpeed);
-
                 //Calculates the slope the gameobject is on. The direction of the character
                 slopeForceDirection = -Vector3.Cross(hit.normal, transform.right);
                 // The right direction laid along the surface; on flat ground it equals right.

@@ -146,9 +146,6 @@ namespace Traces
             hit = characterGroundedState.GetRayHit();
             if (isGrounded)
             {
-                Quaternion angleRot = Quaternion.Euler(Vector3.up * turnSpeed * Time.deltaTime * accelerationInput);
-                // targetRot and the angleRot above are computed but not applied.
-                Quaternion targetRot = Quaternion.Lerp(surfRigidbody.rotation, Quaternion.LookRotation(Vector3.Cross(transform.right, hit.normal)), Time.fixedDeltaTime * slopeLerpRotation);
                 // Direction down the slope, perpendicular to the board's right axis and lying in
                 // the ground plane.
                 slopeForceDirection = -Vector3.Cross(hit.normal, transform.right);

@@ -53,8 +53,6 @@ namespace Traces.UI
 
       while(ao.progress != 1.0f)
       {
-        float progress = Mathf.Clamp01(ao.progress / 0.9f);
-
         // At 0.9 only activation remains. Allowing it lets progress reach 1 and ends the loop.
         if(ao.progress == 0.9f)
         {
