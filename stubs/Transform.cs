@@ -66,8 +66,8 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 point)
         {
-            var local = localPosition + localRotation * Vector3.Scale(localScale, point);
-            return parentTransform is null ? local : parentTransform.TransformPoint(local);
+            var inParent = localPosition + localRotation * Vector3.Scale(localScale, point);
+            return parentTransform is null ? inParent : parentTransform.TransformPoint(inParent);
         }
         public Vector3 InverseTransformPoint(Vector3 point)
         {
