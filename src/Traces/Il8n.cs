@@ -15,13 +15,11 @@ namespace Traces
         private static LocaleData defaultLocale;
         private static LocaleData currentLocale;
 
-        private static readonly string pref;
-        private static readonly string defaultLocalePref;
+        private static readonly string pref = "locale";
+        private static readonly string defaultLocalePref = "en-GB";
 
         static Il8n()
         {
-            pref = "locale";
-            defaultLocalePref = "en-GB";
             defaultLocale = loadLocale(defaultLocalePref);
 
             // First run stores the default so the later read always finds a saved value.
