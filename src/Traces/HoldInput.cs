@@ -29,7 +29,7 @@ namespace Traces
     protected override InputEventArgs evaluateAxes()
     {
       // Plain forward, as keyboard and joystick send it: CharacterMovement turns it by the camera.
-      direction = new Vector3(0, 0, 1);
+      direction = Vector3.forward;
       hasNewKey = false;
       return new InputEventArgs(direction , 1);
     }

@@ -43,8 +43,7 @@ namespace Traces
       numberOfRuinsRebuilt = number;
       if(sanctuary != null)
       {
-        SanctuaryBehavior sanctuaryBeh = sanctuary.GetComponent<SanctuaryBehavior>();
-        sanctuaryBeh.BuildSanctuaryFromSave(number);
+        sanctuary.GetComponent<SanctuaryBehavior>().BuildSanctuaryFromSave(number);
       }
     }
 
