@@ -20,7 +20,7 @@ namespace Traces
     /// One args instance is reused for every raise, so listeners see its MovementAxes change on
     /// later raises.
     /// </summary>
-    private InputEventArgs inputEvent = new InputEventArgs(Vector3.zero, 1);
+    private InputEventArgs inputArgs = new InputEventArgs(Vector3.zero, 1);
     /// <summary>
     /// Keyed by fingerId. An entry lives from Began until Ended or Canceled.
     /// </summary>
@@ -94,8 +94,8 @@ namespace Traces
         // The threshold is compared against the pixel delta, so shorter drags raise nothing.
         if(delta.magnitude > screenDistanceThreshold)
         {
-          inputEvent.MovementAxes = movementVector;
-          joystickInput.Raise(inputEvent);
+          inputArgs.MovementAxes = movementVector;
+          joystickInput.Raise(inputArgs);
         }
       }
     }
