@@ -32,21 +32,21 @@ namespace Traces
         [SerializeField]
         private GameObject[] bodyParts;
         private Transform futureTransform;
-        private CharacterMovement isWalkingComponent;
+        private CharacterMovement characterMovement;
 
         /// <summary>
-        /// currentFrame is an index into the 1026 frames; tenFrameCounter starts at 15 so the first
+        /// currentFrame is an index into the 1026 frames; frameCounter starts at 15 so the first
         /// walking tick searches at once.
         /// </summary>
-        private int currentFrame = 4, tenFrameCounter = 15, amountOfBestFrames = 75, lowestFrameNew;
-        private float futureRotation, costValue;
+        private int currentFrame = 4, frameCounter = 15, amountOfBestFrames = 75, candidateFrame;
+        private float futureRotation, storedCost;
 
         private Vector3[,] bodyPartsPositionArray;
         private float[,] bodyPartsRotationArray;
         private int[,] bestFrames;
         private float[,] bestValues;
 
-        private bool isWalking = true, isWalkingChange;
+        private bool isWalking = true, wasWalking;
         private Vector3 locationShift = Vector3.zero, newLocation = Vector3.zero;
         private int walkingHash;
         
@@ -55,7 +55,7 @@ namespace Traces
         void Start()
         {
             futureTransform = this.GetComponent<CharacterMovement>().getFutureState();
-            isWalkingComponent = this.GetComponent<CharacterMovement>();
+            characterMovement = this.GetComponent<CharacterMovement>();
 
             anim = this.GetComponentInChildren<Animator>();
             walkingHash = Animator.StringToHash("Walking");
@@ -74,16 +74,16 @@ namespace Traces
         {
             // Walking counts only when the movement component and the Animator "Walking" flag both
             // agree.
-            isWalking = isWalkingComponent.IsWalking() && anim.GetBool(walkingHash);
+            isWalking = characterMovement.IsWalking() && anim.GetBool(walkingHash);
 
-            if (isWalking != isWalkingChange)
+            if (isWalking != wasWalking)
             {
-                isWalkingChange = isWalking;
-                if (isWalkingChange)
+                wasWalking = isWalking;
+                if (wasWalking)
                 {
                     // Resetting the counter to 15 makes the frame search run as soon as walking
                     // starts again.
-                    tenFrameCounter = 15;
+                    frameCounter = 15;
                 }
                 else
                 {
@@ -97,10 +97,10 @@ namespace Traces
                 if (anim.GetCurrentAnimatorStateInfo(0).IsName("WalkingUse"))
                 {
 
-                    if (tenFrameCounter == 15)
+                    if (frameCounter == 15)
                     {
                         findNextBestAnimation();
-                        tenFrameCounter = 0;
+                        frameCounter = 0;
                     }
                     else
                     {
@@ -108,7 +108,7 @@ namespace Traces
                         // can reach at most bestFrame + 15, and a search keeps bestFrame below
                         // totalFrames - 80.
                         currentFrame++;
-                        tenFrameCounter++;
+                        frameCounter++;
                     }
 
 
@@ -139,18 +139,18 @@ namespace Traces
             JObject jsonLocationData = JObject.Parse(positionFile.text);
 
             // The last frame, totalFrames - 1, is never loaded and stays zero.
-            for (int c = 0; c < totalFrames - 1; c++)
+            for (int frame = 0; frame < totalFrames - 1; frame++)
             {
                 // Each entry is "x,rotY,z", so index 1 is the rotation and the height is dropped.
-                String[] locData = jsonLocationData[c.ToString()][("0")].ToString().Split(',');
-                bodyPartsPositionArray[c, 0] = new Vector3(float.Parse(locData[0], CultureInfo.InvariantCulture), 0f, float.Parse(locData[2], CultureInfo.InvariantCulture));
-                bodyPartsRotationArray[c, 0] = float.Parse(locData[1], CultureInfo.InvariantCulture);
+                String[] locData = jsonLocationData[frame.ToString()][("0")].ToString().Split(',');
+                bodyPartsPositionArray[frame, 0] = new Vector3(float.Parse(locData[0], CultureInfo.InvariantCulture), 0f, float.Parse(locData[2], CultureInfo.InvariantCulture));
+                bodyPartsRotationArray[frame, 0] = float.Parse(locData[1], CultureInfo.InvariantCulture);
 
                 for (int i = 1; i < bodyParts.Length + 1; i++)
                 {
-                    locData = jsonLocationData[c.ToString()][i.ToString()].ToString().Split(',');
-                    bodyPartsPositionArray[c, i] = new Vector3(float.Parse(locData[0], CultureInfo.InvariantCulture), 0f, float.Parse(locData[2], CultureInfo.InvariantCulture)); //only x and z used in my project
-                    bodyPartsRotationArray[c, i] = float.Parse(locData[1], CultureInfo.InvariantCulture);
+                    locData = jsonLocationData[frame.ToString()][i.ToString()].ToString().Split(',');
+                    bodyPartsPositionArray[frame, i] = new Vector3(float.Parse(locData[0], CultureInfo.InvariantCulture), 0f, float.Parse(locData[2], CultureInfo.InvariantCulture)); //only x and z used in my project
+                    bodyPartsRotationArray[frame, i] = float.Parse(locData[1], CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -161,15 +161,15 @@ namespace Traces
             offlineBestFrames = JObject.Parse(bestFramesFile.text);
 
             // Row 0 is never filled, so frame 0 has no candidates.
-            for (int a = 1; a < totalFrames; a++)
+            for (int frame = 1; frame < totalFrames; frame++)
             {
-                for (int b = 0; b < amountOfBestFrames; b++)
+                for (int rank = 0; rank < amountOfBestFrames; rank++)
                 {
                     // Field "0" is the candidate frame and "1" is its stored similarity cost.
-                    bestFrames[a, b] = offlineBestFrames[a.ToString()][b.ToString()][("0")].ToObject<int>();
+                    bestFrames[frame, rank] = offlineBestFrames[frame.ToString()][rank.ToString()][("0")].ToObject<int>();
 
 
-                    bestValues[a, b] = offlineBestFrames[a.ToString()][b.ToString()][("1")].ToObject<float>();
+                    bestValues[frame, rank] = offlineBestFrames[frame.ToString()][rank.ToString()][("1")].ToObject<float>();
                 }
             }
         }
@@ -244,29 +244,29 @@ namespace Traces
             //find the next best frame
             for (int i = 0; i < amountOfBestFrames; i++)
             {
-                lowestFrameNew = bestFrames[currentFrame, i];
-                costValue = bestValues[currentFrame, i];
-                float yPlayerRot = (yRot - bodyPartsRotationArray[lowestFrameNew, 0]);
+                candidateFrame = bestFrames[currentFrame, i];
+                storedCost = bestValues[currentFrame, i];
+                float yPlayerRot = (yRot - bodyPartsRotationArray[candidateFrame, 0]);
 
-                // Candidates closer than 80 frames to the end are skipped so that lowestFrameNew +
+                // Candidates closer than 80 frames to the end are skipped so that candidateFrame +
                 // 80 stays inside the data.
-                if (lowestFrameNew < totalFrames - usedFrames)
+                if (candidateFrame < totalFrames - usedFrames)
                 {
-                    float tempCost = 0f;
-                    for (int b = 1; b < checkingDist + 1; b++)
+                    float candidateCost = 0f;
+                    for (int step = 1; step < checkingDist + 1; step++)
                     {
-                        // usedFrames / checkingDist is 20, so b = 1..4 samples 20, 40, 60 and 80
+                        // usedFrames / checkingDist is 20, so step = 1..4 samples 20, 40, 60 and 80
                         // frames ahead.
-                        locationShift = Quaternion.Euler(0, yPlayerRot, 0) * (bodyPartsPositionArray[lowestFrameNew + (usedFrames / checkingDist) * b, 0] - bodyPartsPositionArray[lowestFrameNew, 0]);
+                        locationShift = Quaternion.Euler(0, yPlayerRot, 0) * (bodyPartsPositionArray[candidateFrame + (usedFrames / checkingDist) * step, 0] - bodyPartsPositionArray[candidateFrame, 0]);
                         newLocation = previousPos + locationShift;
-                        tempCost += Vector3.Distance(futureTransform.position, newLocation);
+                        candidateCost += Vector3.Distance(futureTransform.position, newLocation);
                     }
-                    tempCost += costValue * 1f;
+                    candidateCost += storedCost * 1f;
 
-                    if (tempCost < bestCost)
+                    if (candidateCost < bestCost)
                     {
-                        bestCost = tempCost;
-                        bestFrame = lowestFrameNew;
+                        bestCost = candidateCost;
+                        bestFrame = candidateFrame;
                     }
                 }
             }
@@ -283,15 +283,15 @@ namespace Traces
             int bodyPartCount = 0;
             if (currentFrame < totalFrames - 1)
             {
-                JObject live = new JObject();
-                live.Add("0", this.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + this.transform.rotation.eulerAngles.y.ToString(CultureInfo.InvariantCulture) + "," + this.transform.position.z.ToString(CultureInfo.InvariantCulture));
+                JObject pose = new JObject();
+                pose.Add("0", this.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + this.transform.rotation.eulerAngles.y.ToString(CultureInfo.InvariantCulture) + "," + this.transform.position.z.ToString(CultureInfo.InvariantCulture));
 
                 foreach (GameObject bodyPart in bodyParts)
                 {
                     bodyPartCount++;
-                    live.Add(bodyPartCount.ToString(), bodyPart.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + bodyPart.transform.rotation.eulerAngles.y.ToString(CultureInfo.InvariantCulture) + "," + bodyPart.transform.position.z.ToString(CultureInfo.InvariantCulture));
+                    pose.Add(bodyPartCount.ToString(), bodyPart.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + bodyPart.transform.rotation.eulerAngles.y.ToString(CultureInfo.InvariantCulture) + "," + bodyPart.transform.position.z.ToString(CultureInfo.InvariantCulture));
                 }
-                positions.Add(currentFrame.ToString(), live);
+                positions.Add(currentFrame.ToString(), pose);
             }
             else
             {
@@ -310,49 +310,49 @@ namespace Traces
             Debug.Log("start");
 
             // currentFrame
-            for (int a = 1; a < totalFrames; a++)
+            for (int frame = 1; frame < totalFrames; frame++)
             {
                 Dictionary<string, string> sortingFrameDictionary = new Dictionary<string, string>();
 
                 // The costs against every frame are worked out only during the first rank pass,
                 // then reused.
-                bool firstTime = false;
-                double[] fALLFrames = new double[totalFrames];
-                for (int b = 0; b < amountOfBestFrames; b++)
+                bool costsComputed = false;
+                double[] frameCosts = new double[totalFrames];
+                for (int rank = 0; rank < amountOfBestFrames; rank++)
                 {
-                    double lowestVal = 1000000;
-                    int lowestInt = 1000000;
+                    double lowestCost = 1000000;
+                    int lowestFrame = 1000000;
 
                     // futureFrame
-                    for (int c = 1; c < totalFrames; c++)
+                    for (int futureFrame = 1; futureFrame < totalFrames; futureFrame++)
                     {
 
-                        if (!firstTime)
+                        if (!costsComputed)
                         {
-                            fALLFrames[c] = computeSimilarityCost(a, c);
+                            frameCosts[futureFrame] = computeSimilarityCost(frame, futureFrame);
                         }
-                        if (a != c)
+                        if (frame != futureFrame)
                         {
 
                             //Find the frame on the same track, but in the past or the near future only.
-                            if (c > a || c < (a - 10))
+                            if (futureFrame > frame || futureFrame < (frame - 10))
                             {
                                 // Already chosen frames are skipped, so each rank gets a different
                                 // frame.
-                                if ((!sortingFrameDictionary.ContainsKey(c.ToString())) && fALLFrames[c] < lowestVal)
+                                if ((!sortingFrameDictionary.ContainsKey(futureFrame.ToString())) && frameCosts[futureFrame] < lowestCost)
                                 {
-                                    lowestVal = fALLFrames[c];
-                                    lowestInt = c;
+                                    lowestCost = frameCosts[futureFrame];
+                                    lowestFrame = futureFrame;
                                 }
                             }
                         }
                     }
-                    firstTime = true;
+                    costsComputed = true;
 
 
-                    // If every frame is taken, lowestInt stays 1000000 and a second such add would
+                    // If every frame is taken, lowestFrame stays 1000000 and a second such add would
                     // throw on the duplicate key.
-                    sortingFrameDictionary.Add(lowestInt.ToString(), b.ToString() + "," + lowestVal.ToString(CultureInfo.InvariantCulture));
+                    sortingFrameDictionary.Add(lowestFrame.ToString(), rank.ToString() + "," + lowestCost.ToString(CultureInfo.InvariantCulture));
 
                 }
 
@@ -367,7 +367,7 @@ namespace Traces
                     // which is the layout LoadBestFramesData reads.
                     futureFrames.Add(valueScore[0], valuesInside);
                 }
-                bestNeighbours.Add(a.ToString(), futureFrames);
+                bestNeighbours.Add(frame.ToString(), futureFrames);
             }
 
             Debug.Log("stop");
@@ -412,8 +412,7 @@ namespace Traces
                 knowsBackAngleCost = 100000;
             }
 
-            double sqrtScore = Math.Sqrt(score) + knowsBackAngleCost;
-            return sqrtScore;
+            return Math.Sqrt(score) + knowsBackAngleCost;
             
         }
 
